@@ -1,0 +1,57 @@
+using System;
+using System.Threading;
+using Toolkit.Log;
+
+namespace Toolkit.Common
+{
+    public class IdGenerator
+    {
+        /// <summary>
+        /// Starts at -1 so the first increment gives counter 00.
+        /// </summary>
+        private static int id_increase = -1;
+        private static long pre_millisecond = 0;
+        private static object locker = new object();
+        /// <summary>
+        /// Builds the id from the timestamp digits followed by a two-digit counter. It returns 0
+        /// when anything throws, after logging the exception.
+        /// </summary>
+        public static long NextId()
+        {
+            long agent_id = 0;
+            lock (locker)
+            {
+                try
+                {
+                    // ffff is ten-thousandths of a second and hh is a 12-hour clock.
+                    long millisecond = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssffff"));
+                    if (millisecond == pre_millisecond && id_increase == 99)
+                    {
+                        Thread.Sleep(1);
+                    }
+                    if (millisecond != pre_millisecond)
+                    {
+                        // The counter restarts for each new tick value.
+                        id_increase = -1;
+                    }
+                    id_increase++;
+                    if (id_increase > 99)
+                    {
+                        id_increase = id_increase % 100;
+                    }
+                    string agent_id_str = String.Format("{0}{1}", millisecond, id_increase.ToString("D2"));
+                    pre_millisecond = millisecond;
+                    agent_id = Int64.Parse(agent_id_str);
+                }
+                catch (Exception ex)
+                {
+
+                    LogService.LogText(ex.ToString());
+
+                }
+            }
+            return (agent_id);
+
+        }
+    }
+}

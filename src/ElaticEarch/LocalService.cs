@@ -1,0 +1,9 @@
+namespace Toolkit.ElaticEarch
+{
+    /// <summary>
+    /// Empty class with no members yet.
+    /// </summary>
+    public class LocalService
+    {
+    }
+}
