@@ -81,9 +81,9 @@ namespace Toolkit.Common
                 }
                 if (ports != null && !string.IsNullOrEmpty(ports.gpDataPort))
                 {
-                    // gpDataPort is stored under BravelixTestDataPort; the JSON key and the field
-                    // name differ.
-                    BravelixTestDataPort = ports.gpDataPort.ToString();
+                    // gpDataPort is stored under GaryTestDataPort; the JSON key and the field name
+                    // differ.
+                    GaryTestDataPort = ports.gpDataPort.ToString();
                 }
             }
             // Runs even when the request returns nothing or fields are missing, so this time

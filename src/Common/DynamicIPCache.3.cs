@@ -1,4 +1,3 @@
-using Toolkit.Helper;
 using Newtonsoft.Json;
 using RestSharp;
 using System;

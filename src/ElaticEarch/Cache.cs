@@ -11,6 +11,26 @@ namespace Toolkit.ElaticEarch
     /// </summary>
     public class Cache
     {
+        public const string LANGUAGES_CHS = "zh-Hans";
+        public const string LANGUAGES_CHT = "zh-Hant";
+        public const string LANGUAGES_CHT_SHORTKEY = "cht";
+        public const string LANGUAGES_ENG = "en";
+        public const string LANGUAGES_ENG_FULL = "english";
+        public const string LANGUAGES_ZH_BAIDU = "zh";
+        public const string LANGUAGES_CHT_BAIDU = "cht";
+        public const string LANGUAGES_ZH_CN = "zh-CN";
+        public const string LANGUAGES_ZH_CN_SHORTKEY = "cn";
+        public const string LANGUAGES_ZH_TW = "zh-TW";
+        public const string LANGUAGES_ZH_TW_SHORTKEY = "tw";
+        public const string LANGUAGES_ZH_GOOGLE = "zh-CN";
+        public const string LANGUAGES_ZH_TW_GOOGLE = "zh-TW";
+        /// <summary>
+        /// Tool names in lower case, as the dispatchers compare them.
+        /// </summary>
+        public const string TRANSLATE_BAIDU = "baidu";
+        public const string TRANSLATE_BING = "bing";
+        public const string TRANSLATE_GOOGLE = "google";
+        public const string FileCharset = "utf-8";
         private static string _LocalElaticEarchUrl = "";
         /// <summary>
         /// Read-through to DynamicIPCache; it is passed to the remote config lookup below.

@@ -135,7 +135,7 @@ namespace Toolkit.Json
         /// <param name="src"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Object DeserializeToObject(string src)
+        public static dynamic DeserializeToObject(string src)
         {
             // Returns a dynamic object from System.Web.Helpers; members are resolved at run time.
             return System.Web.Helpers.Json.Decode(src);

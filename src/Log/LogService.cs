@@ -10,8 +10,6 @@ using System.Web;
 using System.Web.Hosting;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
-using Toolkit.Logger;
-using Toolkit.KeyboardMouse;
 
 
 namespace Toolkit.Log

@@ -33,7 +33,7 @@ namespace Toolkit.Web {
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public static string GetHttpResponse(string url, string method, int timeOut = 120000, string referer = "", Encoding encoding = null, string cookie = null, string proxy = "", string ContentType = "", string proxyUser = "", string proxyPassword = "") {
+    public static string GetHttpResponse(string url, string method = "GET", int timeOut = 120000, string referer = "", Encoding encoding = null, string cookie = null, string proxy = "", string ContentType = "", string proxyUser = "", string proxyPassword = "") {
       if(!checkJoomIdentity(url)) {
         return "此版本允许查询的网站为寻兴城，切勿分享给他人！";
       }
