@@ -611,9 +611,9 @@ namespace Toolkit.Common
             }
             c = new string(c.ToCharArray().Reverse().ToArray());
             // Example: shop "123456", SKU "AB12". The digits shift to "AB23" and the index is 2,
-            // so b is "AB" and c is "32" after reversal. The result is "32_456_A_AB". Empty parts
+            // so b is "AB" and c is "32" after reversal. The result is "32_456_AAB". Empty parts
             // are written as a single space.
-            return string.Format("{0}_{1}_{2}_{3}", c, a, salt, b);
+            return string.Format("{0}_{1}_{2}{3}", c, a, salt, b);
         }
 
         public static string EncodeShopeeSku(string shop_id, string sku, string salt)
@@ -666,8 +666,8 @@ namespace Toolkit.Common
             }
             c = new string(c.ToCharArray().Reverse().ToArray());
             // Example: shop "100", SKU "123.45". The model becomes 145, the item becomes 234 and
-            // the index is 2, so the result is "145_4_B_23".
-            return string.Format("{0}_{1}_{2}_{3}", a, c, salt, b);
+            // the index is 2, so the result is "145_4_B23".
+            return string.Format("{0}_{1}_{2}{3}", a, c, salt, b);
         }
 
         public static string DecodeSku(string sku, string shop_id, string salt = "")
@@ -1278,10 +1278,11 @@ namespace Toolkit.Common
             // time.
             var rand = Guid.NewGuid().ToString().Substring(0, 3);  //注意，这里是第二个加密的随机码
             // The inner layer is Base64 of GB2312 bytes, then it is wrapped in the confusion
-            // prefix plus the random suffix. The outer layer is Base64 of UTF-8 with the post
-            // marker appended. DecodeUrl must use the same confusion value.
+            // prefix plus the random code between commas, which DecodeUrl strips. The outer layer
+            // is Base64 of UTF-8 with the post marker appended. DecodeUrl must use the same
+            // confusion value.
             url = EncodeBase64("gb2312", srcUrl);
-            url = string.Format("{0}{1}{2}", confusion, url, rand);
+            url = string.Format("{0}{1},{2},", confusion, url, rand);
             url = EncodeBase64("utf-8", url);
             url += ConfusionCodePost;
             return url;
