@@ -23,8 +23,9 @@ namespace Toolkit.Common
             {
                 try
                 {
-                    // ffff is ten-thousandths of a second and hh is a 12-hour clock.
-                    long millisecond = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssffff"));
+                    // fff is milliseconds, so 17 digits plus the two-digit counter fit in a long;
+                    // hh is a 12-hour clock.
+                    long millisecond = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
                     if (millisecond == pre_millisecond && id_increase == 99)
                     {
                         Thread.Sleep(1);
