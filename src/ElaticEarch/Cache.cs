@@ -6,8 +6,8 @@ namespace Toolkit.ElaticEarch
 {
     /// <summary>
     /// Static settings for search, translation, recognition and product-data endpoints. Every
-    /// setter here is empty, so assignments are silently ignored and values always come from the
-    /// getters.
+    /// setter here but RemoteElaticEarchUrlCheckTime's is empty, so those assignments are silently
+    /// ignored and values always come from the getters.
     /// </summary>
     public class Cache
     {
@@ -85,7 +85,7 @@ namespace Toolkit.ElaticEarch
         /// <summary>
         ///  意外断开后需要检查动态IP信息的时间
         /// </summary>
-        public static DateTime RemoteElaticEarchUrlCheckTime { get => Toolkit.Common.DynamicIPCache.LastCheckDynamicIPCacheTime; set { } }
+        public static DateTime RemoteElaticEarchUrlCheckTime { get => Toolkit.Common.DynamicIPCache.LastCheckDynamicIPCacheTime; set => Toolkit.Common.DynamicIPCache.LastCheckDynamicIPCacheTime = value; }
         /// <summary>
         /// Shares the same check time as RemoteElaticEarchUrlCheckTime; the two cannot differ.
         /// </summary>
