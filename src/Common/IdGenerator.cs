@@ -28,7 +28,9 @@ namespace Toolkit.Common
                     long millisecond = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
                     if (millisecond == pre_millisecond && id_increase == 99)
                     {
+                        // The counter is spent for this tick: wait for the next one.
                         Thread.Sleep(1);
+                        millisecond = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
                     }
                     if (millisecond != pre_millisecond)
                     {
