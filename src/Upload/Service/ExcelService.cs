@@ -204,10 +204,13 @@ namespace Toolkit.Upload.Service
                     if (obj == null || obj.ToString() == string.Empty)
                     {
                         // A blank header cell gets the name "Columns" plus its index, e.g.
-                        // "Columns3". Two header cells with the same text would make Columns.Add
-                        // throw DuplicateNameException.
+                        // "Columns3".
                         dt.Columns.Add(new DataColumn("Columns" + i.ToString()));
                     }
+                    else if (dt.Columns.Contains(obj.ToString()))
+                        // A header text already taken, such as the template's repeated image
+                        // header, is named the same way and keeps its text as the caption.
+                        dt.Columns.Add(new DataColumn("Columns" + i.ToString()) { Caption = obj.ToString() });
                     else
                         dt.Columns.Add(new DataColumn(obj.ToString()));
                     columns.Add(i);
@@ -323,8 +326,8 @@ namespace Toolkit.Upload.Service
 
             // The list has 98 entries. They are 9 leading product fields (indexes 0 to 8), 20
             // variants of 4 fields each (9 to 88), one main image (89) and 8 extra images (90 to
-            // 97). The optional image header repeats, which is allowed here because only the list
-            // is compared and no DataTable column is created from it.
+            // 97). The optional image header repeats; ExcelToTable keeps a repeated header's text
+            // as the column's caption, and the caption is what is compared.
             var strCheckColumn = new List<string>
             {
                 "产品种类ID(必填)",
@@ -441,8 +444,8 @@ namespace Toolkit.Upload.Service
             for (var i = 0; i < dataTable.Columns.Count; i++)
             {
                 //检查列表表头列
-                if (!string.IsNullOrWhiteSpace(dataTable.Columns[i].ColumnName) 
-                    && strCheckColumn[i].ToLower() != dataTable.Columns[i].ColumnName.ToLower())
+                if (!string.IsNullOrWhiteSpace(dataTable.Columns[i].Caption) 
+                    && strCheckColumn[i].ToLower() != dataTable.Columns[i].Caption.ToLower())
                 {
                     //表头列比较异常
                     Console.WriteLine("表头列比较异常");
