@@ -394,7 +394,7 @@ namespace Toolkit.Imaging
                     string width_height_str = "/w_100,h_100";
                     if (height != null && width != null)
                     {
-                        width_height_str = $"/w_{height},h_{width}";
+                        width_height_str = $"/w_{width},h_{height}";
                     }
                     // A trailing ".jpg" is removed so the thumbnail suffix can be inserted before
                     // a new extension.
