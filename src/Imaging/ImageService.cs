@@ -188,6 +188,9 @@ namespace Toolkit.Imaging
                 // The result is always TargetWidth by TargetHeight. Any space the scaled picture
                 // leaves is white.
                 Bitmap bm = new Bitmap(TargetWidth, TargetHeight);
+                // The canvas takes the source's resolution, as AddWhiteToImage does; libgdiplus
+                // gives a new bitmap none, which AddWhiteToImage can't copy.
+                bm.SetResolution(SourceImage.HorizontalResolution, SourceImage.VerticalResolution);
                 Graphics g = Graphics.FromImage(bm); g.Clear(Color.White);
                 int newWidth, newHeight;
                 if (SourceImage.Width > TargetWidth && SourceImage.Height <= TargetHeight)
