@@ -72,6 +72,11 @@ namespace Toolkit.Tests
                 var scrambled = CommonService.encryptSKU2(user, "9876543", "12345678");
                 Assert.Contains(":", scrambled);
                 Assert.Equal("12345678", CommonService.decryptSKU(user, "9876543", scrambled));
+                foreach (var other in new[] { CommonService.encryptSKU3(user, "9876543", "ABCDEFG"), CommonService.encryptSKUOld(user, "9876543", "ABCDEFG") })
+                {
+                    Assert.Equal("ABCDEFG", CommonService.decryptSKU(user, "9876543", other));
+                    Assert.Equal("ABCDEFG", CommonService.decryptSKUOldByHobby(user, "9876543", other));
+                }
             }
         }
 
