@@ -124,14 +124,11 @@ namespace Toolkit.Tests
             var path = Path.Combine(Support.TempDir(), "template.xls");
             var workbook = new HSSFWorkbook();
             var sheet = workbook.CreateSheet("s");
-            for (int i = 0; i < headers.Count; i++)
-            {
-                sheet.CreateRow(0).CreateCell(i).SetCellValue(headers[i]);
-            }
+            var header = sheet.CreateRow(0);
             var row = sheet.CreateRow(1);
             for (int i = 0; i < headers.Count; i++)
             {
-                sheet.GetRow(0).CreateCell(i).SetCellValue(headers[i]);
+                header.CreateCell(i).SetCellValue(headers[i]);
                 row.CreateCell(i).SetCellValue("v" + i);
             }
             using (var stream = File.Create(path))
