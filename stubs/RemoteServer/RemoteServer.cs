@@ -153,17 +153,16 @@ namespace Toolkit.Stubs
                 return Answer(true, keywordPages[page - 1].ToString(Formatting.None), more.ToString());
             }
             var translate = (string)data["translate"][path];
-            if (translate == "single")
-            {
-                var dictionary = (JObject)data["dictionary"][query["to"]];
-                return dictionary == null ? Answer(true, Unsupported(query["to"]), null) : Answer(true, Translate(dictionary, form["src"]), null);
-            }
-            if (translate == "batch")
+            if (translate != null)
             {
                 var dictionary = (JObject)data["dictionary"][query["to"]];
                 if (dictionary == null)
                 {
                     return Answer(true, Unsupported(query["to"]), null);
+                }
+                if (translate == "single")
+                {
+                    return Answer(true, Translate(dictionary, form["src"]), null);
                 }
                 var texts = JsonConvert.DeserializeObject<List<string>>(form["src"]);
                 return Answer(true, DoubleEncode(texts.Select(t => Translate(dictionary, t))), null);
