@@ -333,14 +333,12 @@ namespace Toolkit.Web {
       if(headers != null && headers.Count() > 0) {
         foreach(var header in headers) {
           // When the header collection already holds this key, ignoring case and surrounding
-          // spaces, the stored spelling is used for the switch. Only the stored spelling
-          // "Content-Type" matches its case there. Other stored names reach the lower-case cases
-          // only if they were stored in lower case; otherwise the value overwrites the indexer
-          // entry.
+          // spaces, the stored spelling is lower-cased for the switch, so restricted headers such
+          // as "User-Agent" reach their properties; other names overwrite the indexer entry.
           if(req.Headers.AllKeys.Count(s => s.ToLower().Trim() == header.Key.ToLower().Trim()) > 0) {
             var target = req.Headers.AllKeys.Where(s => s.ToLower().Trim() == header.Key.ToLower().Trim()).First();
-            switch(target) {
-              case "Content-Type":
+            switch(target.ToLower().Trim()) {
+              case "content-type":
                 req.ContentType = header.Value;
                 break;
               case "content-length":

@@ -132,11 +132,13 @@ namespace Toolkit.Tests
                 { "content-type", "text/plain" },
                 { " Referer ", "http://ref.example/" },
                 { "X-Other", "1" },
+                { "User-Agent", "my-agent" },
             }, cookie: "k=v");
             Assert.StartsWith("POST ", reply);
             Assert.Contains("Content-Type: text/plain\n", reply);
             Assert.Contains("Referer: http://ref.example/\n", reply);
             Assert.Contains("X-Other: 1\n", reply);
+            Assert.Contains("User-Agent: my-agent\n", reply);
             Assert.Contains("Cookie: k=v\n", reply);
             // The length counts UTF-8 bytes.
             Assert.Contains("Content-Length: 4\n", reply);
