@@ -695,7 +695,7 @@ namespace Toolkit.Common
                     sku = sku.Remove(sku.IndexOf(":"), 1);
                 }
                 //解密shopee版本
-                if (sku.Contains("."))
+                if (sku.Contains(".") || salt == "B")
                 {
                     return DecodeShopeeSku(shop_id, sku, salt);
                 }

@@ -66,7 +66,8 @@ namespace Toolkit.Tests
             Assert.Equal("32_456_AAB", CommonService.encryptSKU("1", "123456", "AB12"));
             Assert.Equal("AB12", CommonService.decryptSKU("1", "123456", "32_456_AAB"));
             Assert.Equal("145_4_B23", CommonService.encryptSKU("1", "100", "123.45", "B"));
-            Assert.Equal("123.45", CommonService.DecodeShopeeSku("100", "145_4_B23"));
+            Assert.Equal("123.45", CommonService.decryptSKU("1", "100", "145_4_B23", "B"));
+            Assert.Equal("123456.78", CommonService.decryptSKU("7", "4321", "123456.78", "B"));
             foreach (var user in new[] { "12", "13" })
             {
                 var scrambled = CommonService.encryptSKU2(user, "9876543", "12345678");
