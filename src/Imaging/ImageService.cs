@@ -401,7 +401,7 @@ namespace Toolkit.Imaging
                     }
                     // A trailing ".jpg" is removed so the thumbnail suffix can be inserted before
                     // a new extension.
-                    if (image_url.ToLower().EndsWith(".jpg")) { image_url = image_url.Substring(0, image_url.IndexOf(".jpg")); }
+                    if (image_url.ToLower().EndsWith(".jpg")) { image_url = image_url.Substring(0, image_url.ToLower().IndexOf(".jpg")); }
                     // When "upload" appears more than once, the link is cut right after the first
                     // "upload", and the slash that follows is dropped.
                     if (image_url.Contains("upload/") && image_url.IndexOf("upload") != image_url.LastIndexOf("upload")) { image_url = image_url.Substring(0, image_url.IndexOf("upload/") + "upload/".Length - 1); }

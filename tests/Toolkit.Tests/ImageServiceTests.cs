@@ -105,6 +105,7 @@ namespace Toolkit.Tests
             Assert.Equal("http://x.example/scp/a/b.thumbnail/w_100,h_100.jpg", ImageService.GetImageThumbnailUrl(" http://x.example/scp/a/b.jpg "));
             Assert.Equal("http://x.example/scp/a/b.thumbnail/w_100,h_200.jpg", ImageService.GetImageThumbnailUrl("http://x.example/scp/a/b.jpg", 200, 100));
             Assert.Equal("http://x.example/scp/a/b.thumbnail/w_100,h_100.jpg", ImageService.GetImageThumbnailUrl("http://x.example/scp/a/b.jpg", 200));
+            Assert.Equal("http://x.example/scp/A1.thumbnail/w_60,h_50.jpg", ImageService.GetImageThumbnailUrl("http://x.example/scp/A1.JPG", 50, 60));
             Assert.Equal("http://x.example/upload.thumbnail/w_100,h_100.jpg", ImageService.GetImageThumbnailUrl("http://x.example/upload/scp/upload/b.jpg"));
             Assert.Null(ImageService.GetImageThumbnailUrl(null));
             Assert.Equal(" ", ImageService.GetImageThumbnailUrl(" "));
