@@ -139,10 +139,12 @@ namespace Toolkit.Imaging
         {
             int TitalWidth = Img.Width; int TitalHeight = Img.Height;
             float Resolution_X = Img.HorizontalResolution; float Resolution_Y = Img.VerticalResolution;
-            // The new size is the picture plus all four margins. The source resolution is copied
-            // so the physical size per pixel stays the same.
+            // The new size is the picture plus all four margins. The source resolution, when it
+            // has one (libgdiplus reports 0 for some), is copied so the physical size per pixel
+            // stays the same.
             Bitmap bmp = new Bitmap(TitalWidth + MarginLeft + MarginRight, TitalHeight + MarginTop + MarginBottom, PixelFormat.Format24bppRgb);
-            bmp.SetResolution(Resolution_X, Resolution_Y); Graphics gfx = Graphics.FromImage(bmp);
+            if (Resolution_X > 0 && Resolution_Y > 0) { bmp.SetResolution(Resolution_X, Resolution_Y); }
+            Graphics gfx = Graphics.FromImage(bmp);
             Rectangle rect_Lid = new Rectangle(0, 0, TitalWidth + MarginLeft + MarginRight, TitalHeight + MarginTop + MarginBottom);
             SolidBrush sb = new SolidBrush(Color.White);
             // White is filled first so the margins are white rather than left as the new bitmap's
@@ -166,7 +168,8 @@ namespace Toolkit.Imaging
             // Only the top grows. The picture is pushed down by Margin pixels and the new strip
             // above it is white.
             Bitmap bmp = new Bitmap(TitalWidth, TitalHeight + Margin, PixelFormat.Format24bppRgb);
-            bmp.SetResolution(Resolution_X, Resolution_Y); Graphics gfx = Graphics.FromImage(bmp);
+            if (Resolution_X > 0 && Resolution_Y > 0) { bmp.SetResolution(Resolution_X, Resolution_Y); }
+            Graphics gfx = Graphics.FromImage(bmp);
             Rectangle rect_Lid = new Rectangle(0, 0, TitalWidth, TitalHeight + Margin); //画白色背景
             SolidBrush sb = new SolidBrush(Color.White);
             gfx.FillRectangle(sb, rect_Lid); //将图片画到白色区域下方
@@ -188,9 +191,9 @@ namespace Toolkit.Imaging
                 // The result is always TargetWidth by TargetHeight. Any space the scaled picture
                 // leaves is white.
                 Bitmap bm = new Bitmap(TargetWidth, TargetHeight);
-                // The canvas takes the source's resolution, as AddWhiteToImage does; libgdiplus
-                // gives a new bitmap none, which AddWhiteToImage can't copy.
-                bm.SetResolution(SourceImage.HorizontalResolution, SourceImage.VerticalResolution);
+                // The canvas takes the source's resolution when it has one, as AddWhiteToImage
+                // does; libgdiplus reports 0 for a new bitmap and for some JPEGs.
+                if (SourceImage.HorizontalResolution > 0 && SourceImage.VerticalResolution > 0) { bm.SetResolution(SourceImage.HorizontalResolution, SourceImage.VerticalResolution); }
                 Graphics g = Graphics.FromImage(bm); g.Clear(Color.White);
                 int newWidth, newHeight;
                 if (SourceImage.Width > TargetWidth && SourceImage.Height <= TargetHeight)

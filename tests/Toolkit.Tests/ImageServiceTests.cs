@@ -53,6 +53,15 @@ namespace Toolkit.Tests
             Assert.True(IsRed(zoomed.GetPixel(275, 145)));
             Assert.True(IsRed(zoomed.GetPixel(275, 405)));
             Assert.True(IsWhite(zoomed.GetPixel(275, 420)));
+
+            // A JPEG without a resolution (JFIF density units 0) reads as 0 dpi under libgdiplus.
+            var path = Save(Filled(800, 400, Color.Red), "nodpi.jpg", ImageFormat.Jpeg);
+            var bytes = File.ReadAllBytes(path);
+            bytes[13] = 0; bytes[14] = 0; bytes[15] = 1; bytes[16] = 0; bytes[17] = 1;
+            File.WriteAllBytes(path, bytes);
+            var plain = ImageService.AddWhiteAreaToImageUrl(new Uri(path).AbsoluteUri, out height, out width);
+            Assert.Equal(new Size(550, 550), plain.Size);
+            Assert.True(IsWhite(plain.GetPixel(275, 130)) && IsRed(plain.GetPixel(275, 145)));
         }
 
         [Fact]
