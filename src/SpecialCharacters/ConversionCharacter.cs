@@ -12,12 +12,15 @@ namespace Toolkit.SpecialCharacters
         public static string FilteSQLStr(string Str)
         {
 
-            // Order matters: the full-width '？' turned into '?' is removed later. Null input
-            // throws.
+            // Order matters: the full-width '？' turned into '?' is removed later, and '&' is
+            // removed before the quotes become entities, so those keep theirs. Null input throws.
             Str = Str.Replace("<", "＜");
             Str = Str.Replace(";", "");
+            Str = Str.Replace("&", "");
             Str = Str.Replace("’", "&rsquo;");
             Str = Str.Replace("‘", "&lsquo;");
+            // The plain apostrophe would end a SQL string literal.
+            Str = Str.Replace("'", "＇");
             Str = Str.Replace("？", "?");
             Str = Str.Replace("！", "");
             Str = Str.Replace("@", "");
@@ -26,7 +29,6 @@ namespace Toolkit.SpecialCharacters
             Str = Str.Replace(">", "＞");
             Str = Str.Replace("^", "＾");
             Str = Str.Replace("?", "");
-            Str = Str.Replace("&", "");
             Str = Str.Replace("#", "＃");
             Str = Str.Replace("*", "＊");
             // Two hyphens in a row become full-width hyphens, so "--" does not survive.

@@ -54,8 +54,9 @@ namespace Toolkit.Tests
         [Fact]
         public void Search_box_filter_replaces_in_order()
         {
-            // '’' becomes "&rsquo;" before '&' is removed; the full-width '？' is removed as '?'.
-            Assert.Equal("a＜bcrsquo;de％f－－g＃＊＾＞", ConversionCharacter.FilteSQLStr("a<b;c’d？e%f--g#*^>@$！&"));
+            // '&' is removed before '’' becomes "&rsquo;"; the full-width '？' is removed as '?'.
+            Assert.Equal("a＜bc&rsquo;de％f－－g＃＊＾＞", ConversionCharacter.FilteSQLStr("a<b;c’d？e%f--g#*^>@$！&"));
+            Assert.Equal("O＇Neil", ConversionCharacter.FilteSQLStr("O'Neil"));
             Assert.Throws<NullReferenceException>(() => ConversionCharacter.FilteSQLStr(null));
         }
 
