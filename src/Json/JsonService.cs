@@ -22,6 +22,8 @@ namespace Toolkit.Json
         public static string LocalSerialize(Object obj)
         {
             JavaScriptSerializer convertJson = new JavaScriptSerializer();
+            // As in SerializeFromObject, the default length limit would make long output throw.
+            convertJson.MaxJsonLength = Int32.MaxValue;
             var resultStr = convertJson.Serialize(obj);
             // JavaScriptSerializer writes DateTime as "\/Date(ms)\/" with the slashes escaped, so
             // the pattern must match the backslashes literally; digits only, so pre-1970 dates

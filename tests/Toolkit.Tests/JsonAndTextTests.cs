@@ -35,6 +35,8 @@ namespace Toolkit.Tests
             Assert.Contains("\"When\": \"2024-01-02 03:04:05\"", withoutNull);
             Assert.Equal(withoutNull, JsonService.LocalSerializeWithoutNull2(new Item { Name = "a", When = new DateTime(2024, 1, 2, 3, 4, 5) }));
             Assert.Contains("\"Name\": \"a\"", JsonService.SerializeToStringByJsonNet(item));
+            // Past JavaScriptSerializer's default limit of about two million characters.
+            Assert.Equal(3000002, JsonService.LocalSerialize(new string('a', 3000000)).Length);
 
             var text = JsonService.SerializeFromObject(new List<int> { 1, 2 });
             Assert.Equal("[1,2]", text);
