@@ -26,21 +26,20 @@ namespace Toolkit.Timing
             try
             {
                 string retstrtime = "";
-                // Removes Chinese date words, AM/PM markers and commas, and turns full-width
-                // separators into '-', so Convert.ToDateTime can read the text.
-                sourceTime = sourceTime.Replace("年", "").Replace("月", "").Replace("日", "").Replace("时", "").Replace("分", "").Replace("秒", "").Replace("上午", "").Replace("下午", "").Replace("／", "-").Replace("．", "-").Replace(",", "").Replace("AM", "").Replace("PM", "");
+                // Turns the Chinese year and month words and full-width separators into '-' and
+                // removes the other date words, AM/PM markers and commas, so Convert.ToDateTime
+                // can read the text.
+                sourceTime = sourceTime.Replace("年", "-").Replace("月", "-").Replace("日", "").Replace("时", "").Replace("分", "").Replace("秒", "").Replace("上午", "").Replace("下午", "").Replace("／", "-").Replace("．", "-").Replace(",", "").Replace("AM", "").Replace("PM", "");
                 // The current time in Thailand is used as the reference year.
                 DateTime Dt = TimeZoneInfo.ConvertTime(DateTime.UtcNow, TimeZoneInfo.Utc, TimeZoneInfo.FindSystemTimeZoneById("SE Asia Standard Time"));
                 DateTime stimetime = Convert.ToDateTime(sourceTime);
                 var year = stimetime.Year - Dt.Year;
                 // A Thai Buddhist-era year is 543 ahead of the Gregorian year, so an input year
-                // exactly 543 ahead of this year is shifted back. Any other year is treated as
-                // Gregorian.
-                if (year > 0 && year == 543)
+                // hundreds of years ahead of this one, such as last year's 542 or this year's 543,
+                // is shifted back by 543. Any other year is treated as Gregorian.
+                if (year > 500)
                 {
-                    // This branch formats with the current culture's default format, not
-                    // "yyyy-MM-dd HH:mm:ss".
-                    retstrtime = stimetime.AddYears(-year).ToString();
+                    retstrtime = stimetime.AddYears(-543).ToString("yyyy-MM-dd HH:mm:ss");
                 }
                 else
                 {

@@ -26,8 +26,11 @@ namespace Toolkit.Tests
         public void Thai_local_time_is_read_into_standard_text()
         {
             Assert.Equal("2024-01-15 10:30:00", TimeService.ConvertStandardTimeFromThailandLocalTime("2024／01／15 10:30:00 上午"));
-            var buddhistYear = DateTime.UtcNow.AddHours(7).Year + 543;
-            Assert.Equal(new DateTime(buddhistYear - 543, 1, 15, 10, 30, 0).ToString(), TimeService.ConvertStandardTimeFromThailandLocalTime(buddhistYear + "-01-15 10:30:00"));
+            Assert.Equal("2024-01-15 10:30:00", TimeService.ConvertStandardTimeFromThailandLocalTime("2024年01月15日 10:30:00"));
+            var year = DateTime.UtcNow.AddHours(7).Year;
+            Assert.Equal(year + "-01-15 10:30:00", TimeService.ConvertStandardTimeFromThailandLocalTime(year + 543 + "-01-15 10:30:00"));
+            // A Buddhist-era date of last year, as in January for a December order.
+            Assert.Equal(year - 1 + "-12-15 10:30:00", TimeService.ConvertStandardTimeFromThailandLocalTime(year + 542 + "-12-15 10:30:00"));
             // Text it can't read comes back after its replacements.
             Assert.Equal("not a date", TimeService.ConvertStandardTimeFromThailandLocalTime("not a date,AM"));
         }
