@@ -73,9 +73,9 @@ namespace Toolkit.Timing
         /// <returns></returns>
         public static DateTime GetDateFromTimestamp(long timestamp)
         {
-            // The epoch is shifted to the server's current UTC offset, then the timestamp is added
-            // in milliseconds.
-            return TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).AddMilliseconds(timestamp);
+            // The timestamp is added to the UTC epoch in milliseconds, then turned into server
+            // local time with the offset of that instant, daylight saving included.
+            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(timestamp).ToLocalTime();
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace Toolkit.Timing
         /// <returns></returns>
         public static DateTime GetDateFromTimestampSecond(long timestamp)
         {
-            return TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).AddSeconds(timestamp);
+            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(timestamp).ToLocalTime();
         }
 
         public static DateTime SDKConvertDataTimeToPST(DateTime sourceTime)
@@ -119,7 +119,7 @@ namespace Toolkit.Timing
         /// <returns></returns>
         public static DateTime GetLocalServerDateFromTimestampSecond(long timestamp)
         {
-            return TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).AddSeconds(timestamp);
+            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(timestamp).ToLocalTime();
         }
 
         /// <summary>
@@ -129,16 +129,16 @@ namespace Toolkit.Timing
         /// <returns></returns>
         public static long GetTimestampSecondFromLocalDate(DateTime date)
         {
-            // This is the reverse of GetLocalServerDateFromTimestampSecond. It uses the same
-            // locally shifted epoch, and fractional seconds are truncated.
-            DateTime d1 = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-            return (long)(date - d1).TotalSeconds;
+            // This is the reverse of GetLocalServerDateFromTimestampSecond: the date is taken to
+            // UTC with the offset of its own instant, and fractional seconds are truncated.
+            DateTime d1 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            return (long)(date.ToUniversalTime() - d1).TotalSeconds;
         }
 
         public static long GetTimestampFromLocalDate(DateTime date)
         {
-            DateTime d1 = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-            return (long)(date - d1).TotalMilliseconds;
+            DateTime d1 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            return (long)(date.ToUniversalTime() - d1).TotalMilliseconds;
         }
 
         /// <summary>
@@ -148,12 +148,12 @@ namespace Toolkit.Timing
         /// <returns></returns>
         public static DateTime GetDateTime(int timeStamp)
         {
-            DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+            DateTime dateTimeStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             // There are 10,000,000 ticks per second. The cast to long comes before the multiply so
             // that it cannot overflow int.
             long lTime = ((long)timeStamp * 10000000);
             TimeSpan toNow = new TimeSpan(lTime);
-            return dateTimeStart.Add(toNow);
+            return dateTimeStart.Add(toNow).ToLocalTime();
         }
 
         /// <summary>

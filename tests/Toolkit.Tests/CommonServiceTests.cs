@@ -129,17 +129,28 @@ namespace Toolkit.Tests
         [Fact]
         public void Unix_timestamps_count_from_the_epoch()
         {
-            var oneSecond = new DateTime(1970, 1, 1, 0, 0, 1, DateTimeKind.Utc).ToLocalTime();
-            var local = DateTime.SpecifyKind(oneSecond, DateTimeKind.Unspecified);
-            Assert.Equal(1, CommonService.GetUnixSecondStampInt(local));
-            Assert.Equal(1000, CommonService.GetUnixSecondStampLong(local));
-            Assert.Equal(local, TimeService.GetLocalServerDateFromTimestampSecond(1));
-            Assert.Equal(local, TimeService.GetDateFromTimestampSecond(1));
-            Assert.Equal(local, TimeService.GetDateFromTimestamp(1000));
-            Assert.Equal(local, TimeService.GetDateTime(1));
-            Assert.Equal(1, TimeService.GetTimestampSecondFromLocalDate(local));
-            Assert.Equal(1000, TimeService.GetTimestampFromLocalDate(local));
-            Assert.Equal(new DateTime(1970, 1, 1, 7, 0, 1), TimeService.GetThailandDateFromTimestampSecond(1));
+            // A server on Pacific time: 2024-07-02 00:00 UTC is 17:00 daylight time the day before.
+            var zone = Environment.GetEnvironmentVariable("TZ");
+            try
+            {
+                Environment.SetEnvironmentVariable("TZ", "Pacific Standard Time");
+                TimeZoneInfo.ClearCachedData();
+                var local = new DateTime(2024, 7, 1, 17, 0, 0);
+                Assert.Equal(1719878400, CommonService.GetUnixSecondStampInt(local));
+                Assert.Equal(1719878400000, CommonService.GetUnixSecondStampLong(local));
+                Assert.Equal(local, TimeService.GetLocalServerDateFromTimestampSecond(1719878400));
+                Assert.Equal(local, TimeService.GetDateFromTimestampSecond(1719878400));
+                Assert.Equal(local, TimeService.GetDateFromTimestamp(1719878400000));
+                Assert.Equal(local, TimeService.GetDateTime(1719878400));
+                Assert.Equal(1719878400, TimeService.GetTimestampSecondFromLocalDate(local));
+                Assert.Equal(1719878400000, TimeService.GetTimestampFromLocalDate(local));
+                Assert.Equal(new DateTime(2024, 7, 2, 7, 0, 0), TimeService.GetThailandDateFromTimestampSecond(1719878400));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
         }
     }
 }
