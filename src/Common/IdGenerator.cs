@@ -13,8 +13,8 @@ namespace Toolkit.Common
         private static long pre_millisecond = 0;
         private static object locker = new object();
         /// <summary>
-        /// Builds the id from the timestamp digits followed by a two-digit counter. It returns 0
-        /// when anything throws, after logging the exception.
+        /// Builds the id from the timestamp digits followed by a two-digit counter. Anything that
+        /// throws is logged and thrown on to the caller.
         /// </summary>
         public static long NextId()
         {
@@ -24,13 +24,13 @@ namespace Toolkit.Common
                 try
                 {
                     // fff is milliseconds, so 17 digits plus the two-digit counter fit in a long;
-                    // hh is a 12-hour clock.
-                    long millisecond = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                    // HH is a 24-hour clock, so afternoon ids follow morning ones.
+                    long millisecond = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddHHmmssfff"));
                     if (millisecond == pre_millisecond && id_increase == 99)
                     {
                         // The counter is spent for this tick: wait for the next one.
                         Thread.Sleep(1);
-                        millisecond = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddhhmmssfff"));
+                        millisecond = Int64.Parse(System.DateTime.Now.ToString("yyyyMMddHHmmssfff"));
                     }
                     if (millisecond != pre_millisecond)
                     {
@@ -50,7 +50,7 @@ namespace Toolkit.Common
                 {
 
                     LogService.LogText(ex.ToString());
-
+                    throw;
                 }
             }
             return (agent_id);
