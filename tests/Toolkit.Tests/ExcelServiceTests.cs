@@ -69,8 +69,9 @@ namespace Toolkit.Tests
                 Assert.Equal("Other", workbook.GetSheet("sheet2").GetRow(0).GetCell(0).StringCellValue);
             }
 
+            // The table exported above goes out a second time.
             var cancelled = Path.Combine(Support.TempDir(), "cancelled.xls");
-            Assert.Equal("用户取消导出!", Export(() => ExcelService.GetExcelByDataTable(table.Copy()), cancelled, "Escape"));
+            Assert.Equal("用户取消导出!", Export(() => ExcelService.GetExcelByDataTable(table), cancelled, "Escape"));
             Assert.False(File.Exists(cancelled));
             // An empty set shows no dialog.
             Assert.Equal("导出成功!", ExcelService.GetExcelByDataSet(new DataSet()));

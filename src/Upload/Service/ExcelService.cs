@@ -20,8 +20,9 @@ namespace Toolkit.Upload.Service
 #region dataTable与Excel转换
         public static string GetExcelByDataTable(DataTable dt)
         {
-            // The table is wrapped in a one-table DataSet, so it lands in sheet1.
-            return GetExcelByDataSet(new DataSet { Tables = { dt } });
+            // A copy of the table is wrapped in a one-table DataSet, so it lands in sheet1; the
+            // table itself may already belong to a DataSet, which a table can only have one of.
+            return GetExcelByDataSet(new DataSet { Tables = { dt.Copy() } });
         }
 
         public static string GetExcelByDataSet(DataSet ds)
