@@ -1006,6 +1006,12 @@ namespace Toolkit.Common
                 sku = sku.Replace("FLx", "");
                 sku = sku.Replace("flX", "");
                 sku = sku.Replace("Flx", "");
+                // A casing that none of the replacements covers, such as "fLX_", is cut here, so
+                // the recursion always gets a shorter SKU.
+                if (sku.ToLower().StartsWith("flx_"))
+                {
+                    sku = sku.Substring(4);
+                }
                 // The method recurses after stripping so that nested prefixes are removed as well.
                 return decryptSKUByBravelix(user_id, shopId, sku, is_variation_sku, try_count);
             }

@@ -91,6 +91,8 @@ namespace Toolkit.Tests
             Assert.Equal("GF_461_AABCDE", CommonService.EncodeSku("123461", "ABCDEFG", "A"));
             Assert.Equal("AB12", CommonService.decryptSKU("1", "123456", "Flx_32_456_AAB"));
             Assert.Equal("AB12", CommonService.decryptSKU("1", "123456", "flx_32_456_AAB"));
+            // The old rules strip the prefix in any casing.
+            Assert.Equal("12345678", CommonService.decryptSKUByBravelix("12", "9876543", "fLX_" + CommonService.encryptSKU2("12", "9876543", "12345678")));
             // What can't be read comes back as it was given.
             Assert.Equal("abc", CommonService.DecodeShopeeSku("100", "abc"));
             Assert.Equal("a_b", CommonService.decryptSKU("1", "123456", "a_b"));
