@@ -37,12 +37,17 @@ namespace Toolkit.Log
                 try
                 {
                     folder = System.Web.Hosting.HostingEnvironment.MapPath("~/Logs/");
+                    // Outside a hosted application MapPath gives null, and the fallback takes over.
+                    if (folder == null)
+                    {
+                        throw new InvalidOperationException("No hosted application");
+                    }
                 }
                 catch (Exception)
                 {
                     // The last fallback drops the Logs subfolder and writes beside the assembly.
                     folder = Assembly.GetExecutingAssembly().Location;
-                    folder = folder.Substring(0, folder.LastIndexOf('\\'));
+                    folder = folder.Substring(0, folder.LastIndexOf(Path.DirectorySeparatorChar));
                 }
             }
 
@@ -600,13 +605,13 @@ namespace Toolkit.Log
                 {
                     d = Path.Combine(flag, txtFileName);
                 }
-                // WriteAllText replaces the whole file. The fallback below appends a timestamped
-                // entry instead of replacing, and always adds ".txt".
+                // WriteAllText replaces the whole file. The fallback below replaces the file in the
+                // base folder instead, and always adds ".txt".
                 File.WriteAllText(d, logText);
             }
             catch (Exception ex)
             {
-                File.AppendAllText(Path.Combine(folder, txtFileName + ".txt"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + Environment.NewLine + logText + Environment.NewLine + Environment.NewLine);
+                File.WriteAllText(Path.Combine(folder, txtFileName + ".txt"), logText);
             }
         }
 
@@ -779,7 +784,8 @@ namespace Toolkit.Log
                 string flag = folderFlag;
                 if (txtFileName.ToLower().Contains("yychanger"))
                 {
-                    flag += "output\\";
+                    // The combined folder has no trailing separator, so "output" is combined too.
+                    flag = Path.Combine(flag, "output\\");
                 }
                 File.AppendAllText(Path.Combine(flag, txtFileName + ".txt"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + Environment.NewLine + logText + Environment.NewLine + Environment.NewLine);
             }
@@ -918,12 +924,12 @@ namespace Toolkit.Log
                     Directory.CreateDirectory(folder);
                 }
 
-                // Both angle brackets are replaced with the same character "《", which is not valid
-                // in Windows file names in their ASCII form, so "a<b>" becomes "a《b《". Other
-                // invalid file-name characters are left as they are.
+                // Angle brackets, which are not valid in Windows file names, are replaced with
+                // their full-width forms, so "a<b>" becomes "a《b》". Other invalid file-name
+                // characters are left as they are.
                 if (txtFileName.Contains("<") || txtFileName.Contains(">"))
                 {
-                    txtFileName = txtFileName.Replace("<", "《").Replace(">", "《");
+                    txtFileName = txtFileName.Replace("<", "《").Replace(">", "》");
                 }
                 // This append is not wrapped in a try, so any I/O failure reaches the caller.
                 File.AppendAllText(Path.Combine(folder, txtFileName + ".txt"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + Environment.NewLine + logText + Environment.NewLine + Environment.NewLine);

@@ -68,6 +68,10 @@ namespace Toolkit.Tests
             var appNamed = Stamp("app-named");
             LogService.AppLogText(appNamed, "app.log");
             Assert.Contains(appNamed, Read("app.log"));
+            // Outside a web request the month file goes beside the assembly.
+            var web = Stamp("web");
+            LogService.WebLogText(web);
+            Assert.Contains(web, File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(LogService).Assembly.Location), cases[1].Item2)));
         }
 
         [Fact]
