@@ -49,12 +49,13 @@ namespace Toolkit.ElaticEarch
 
         /// <summary>
         /// Variant that returns the whole BaseActionResult instead of just the result text. It
-        /// reads the second Lazada service address, and it retries only when Success is false.
+        /// reads the second Lazada service address, and it retries only when there is no reply or
+        /// Success is false; after a failed retry the result can be null.
         /// </summary>
         public static BaseActionResult GetLazadaDetailJsonByRemoteES2(string item_id, string country, int try_count = 0)
         {
             BaseActionResult result = Toolkit.Json.JsonService.DeserializeFromString<BaseActionResult>(Toolkit.Web.WebService.GetHttpResponse(string.Format(Const.LazadaProductDetail_URL, Cache.RemoteElaticEarchUrl_Lazada2, Cache.ApiAuth, item_id.Trim(), country)));
-            if (!result.Success && try_count < 1)
+            if ((result == null || !result.Success) && try_count < 1)
             {
                 try_count++;
                 Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
@@ -90,12 +91,12 @@ namespace Toolkit.ElaticEarch
 
         /// <summary>
         /// Coupon or keyword search. There is no retry here: a failed or unflagged answer returns
-        /// an empty string at once. The search term is inserted as given, without trimming.
+        /// an empty string at once. The search term is URL-encoded, without trimming.
         /// </summary>
         public static string GetTaobaoDetailJsonByRemoteES_Coupon(string CouponOrKeyWord, int try_count = 0, string adzone_id = "", int page_no = 1)
         {
             string result = "";
-            var obj = Toolkit.Json.JsonService.DeserializeFromString<dynamic>(Toolkit.Web.WebService.GetHttpResponse(string.Format(Const.TaobaoProductDetail_URL_CouponOrKeyWord, Cache.RemoteElaticEarchUrl_Taobao_CouponOrKeyWord, Cache.ApiAuth, CouponOrKeyWord, adzone_id, page_no)));
+            var obj = Toolkit.Json.JsonService.DeserializeFromString<dynamic>(Toolkit.Web.WebService.GetHttpResponse(string.Format(Const.TaobaoProductDetail_URL_CouponOrKeyWord, Cache.RemoteElaticEarchUrl_Taobao_CouponOrKeyWord, Cache.ApiAuth, HttpUtility.UrlEncode(CouponOrKeyWord), adzone_id, page_no)));
             if (obj != null && obj[Const.ResultFlagParam])
             {
                 result = obj["result"];
@@ -142,8 +143,8 @@ namespace Toolkit.ElaticEarch
             bool has_more = false;
 
             // need_recrawl_all is formatted as "True" or "False", because string.Format renders
-            // bool values that way.
-            var obj = Toolkit.Json.JsonService.DeserializeFromString<BaseActionResult>(Toolkit.Web.WebService.GetHttpResponse(string.Format(Const.PingduoduoKeyword_URL, Cache.RemoteElaticEarchUrl_PingduoduoKeyword, Cache.ApiAuth, keyword.Trim(), current_page, max_page,need_recrawl_all, flip)));
+            // bool values that way. The keyword and flip are URL-encoded.
+            var obj = Toolkit.Json.JsonService.DeserializeFromString<BaseActionResult>(Toolkit.Web.WebService.GetHttpResponse(string.Format(Const.PingduoduoKeyword_URL, Cache.RemoteElaticEarchUrl_PingduoduoKeyword, Cache.ApiAuth, HttpUtility.UrlEncode(keyword.Trim()), current_page, max_page,need_recrawl_all, HttpUtility.UrlEncode(flip))));
             if (obj!=null && obj.Success)
             {
                 result_str = obj.Result.ToString();
@@ -163,9 +164,9 @@ namespace Toolkit.ElaticEarch
                 // to a local first.
                 return GetPingduoduoKeywordJsonByRemoteES(keyword, current_page, max_page, need_recrawl_all, flip, try_count);
             }
-            // The returned Success is set to false on every path. Result holds the page text, or
-            // an empty string.
-            return new BaseActionResult() { Result= result_str, Message =has_more.ToString(),Success=false};
+            // Success tells whether page text came back. Result holds the page text, or an empty
+            // string.
+            return new BaseActionResult() { Result= result_str, Message =has_more.ToString(),Success=!string.IsNullOrWhiteSpace(result_str)};
         }
 
         /// <summary>

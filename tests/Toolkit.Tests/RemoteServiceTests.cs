@@ -74,12 +74,17 @@ namespace Toolkit.Tests
             var first = RemoteService.GetPingduoduoKeywordJsonByRemoteES("bag", 1, 2);
             Assert.Equal("[\"3001\",\"3002\"]", first.Result);
             Assert.Equal("True", first.Message);
-            Assert.False(first.Success);
+            Assert.True(first.Success);
             Assert.Equal("False", RemoteService.GetPingduoduoKeywordJsonByRemoteES("bag", 2, 2).Message);
             Assert.Equal("False", RemoteService.GetPingduoduoKeywordJsonByRemoteES("bag", 1, 1).Message);
 
             Assert.True(AskedAddressAgain(() => Assert.Equal("", RemoteService.GetLazadaDetailJsonByRemoteES("1001", "my"))));
             Assert.True(AskedAddressAgain(() => Assert.False(RemoteService.GetLazadaDetailJsonByRemoteES2("9", "my").Success)));
+            // No reply at all: the address is asked again and the retry finds the record.
+            var port = DynamicIPCache.ElasticSearchPort;
+            DynamicIPCache.ElasticSearchPort = Support.FreePort().ToString();
+            Assert.True(AskedAddressAgain(() => Assert.Contains("Lazada fan", RemoteService.GetLazadaDetailJsonByRemoteES2("1002", "my").Result.ToString())));
+            Assert.Equal(port, DynamicIPCache.ElasticSearchPort);
             Assert.True(AskedAddressAgain(() => Assert.Equal("", RemoteService.GetTaobaoDetailJsonByRemoteES("9"))));
             Assert.True(AskedAddressAgain(() => Assert.Equal("", RemoteService.GetPingduoduoDetailJsonByRemoteES("9"))));
             Assert.True(AskedAddressAgain(() => Assert.Equal("", RemoteService.GetPingduoduoKeywordJsonByRemoteES("shoe").Result)));
