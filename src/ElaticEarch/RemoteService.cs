@@ -250,10 +250,8 @@ namespace Toolkit.ElaticEarch
                 to_lan = Cache.LANGUAGES_ZH_BAIDU;
             }
             string url = string.Format(Const.Translate_BaiduURL, Cache.RemoteElaticEarchUrl_Translate_Baidu, Cache.ApiAuth, from_lan, to_lan, api_key, secret_key, user_id);
-            // The text is URL-encoded before it is added as a form field. The service must decode
-            // it once.
-            string src = System.Web.HttpUtility.UrlEncode(src_text);
-            dynamic obj = Toolkit.Json.JsonService.DeserializeFromString<dynamic>(Toolkit.Web.WebService.PostFormDataToUrl(url, new Dictionary<string, string>() { { Const.TranslateSrcParam, src }, }));
+            // PostFormDataToUrl URL-encodes the text as a form field; the service decodes it once.
+            dynamic obj = Toolkit.Json.JsonService.DeserializeFromString<dynamic>(Toolkit.Web.WebService.PostFormDataToUrl(url, new Dictionary<string, string>() { { Const.TranslateSrcParam, src_text }, }));
             if (obj != null && obj[Const.ResultFlagParam])
             {
                 result = obj["result"];
@@ -299,7 +297,7 @@ namespace Toolkit.ElaticEarch
             string batch_dst_json = "";
             string url = string.Format(Const.Translate_BaiduURL, Cache.RemoteElaticEarchUrl_Translate_BaiduBatch, Cache.ApiAuth, from_lan, to_lan, api_key, secret_key, user_id);
             // The whole list is sent as one JSON array in a single URL-encoded form field.
-            string src_batch = System.Web.HttpUtility.UrlEncode(Toolkit.Json.JsonService.SerializeToStringByWebHelper(src_text_list));
+            string src_batch = Toolkit.Json.JsonService.SerializeToStringByWebHelper(src_text_list);
             dynamic obj = Toolkit.Json.JsonService.DeserializeFromString<dynamic>(Toolkit.Web.WebService.PostFormDataToUrl(url, new Dictionary<string, string>() { { Const.TranslateSrcParam, src_batch }, }));
             if (obj != null && obj[Const.ResultFlagParam])
             {
@@ -344,7 +342,7 @@ namespace Toolkit.ElaticEarch
             }
             string batch_dst_json = "";
             string url = string.Format(Const.Translate_BingURL, Cache.RemoteElaticEarchUrl_Translate_BingBatch, Cache.ApiAuth, from_lan, to_lan, subscription_key, user_id);
-            string src_batch = System.Web.HttpUtility.UrlEncode(Toolkit.Json.JsonService.SerializeToStringByWebHelper(src_text_list));
+            string src_batch = Toolkit.Json.JsonService.SerializeToStringByWebHelper(src_text_list);
             dynamic obj = Toolkit.Json.JsonService.DeserializeFromString<dynamic>(Toolkit.Web.WebService.PostFormDataToUrl(url, new Dictionary<string, string>() { { Const.TranslateSrcParam, src_batch }, }));
             if (obj != null && obj[Const.ResultFlagParam])
             {
@@ -464,8 +462,7 @@ namespace Toolkit.ElaticEarch
                     return result2;
                 }
                 string url = string.Format(Const.Translate_BingURL, Cache.RemoteElaticEarchUrl_Translate_Bing, Cache.ApiAuth, from_lan, to_lan, subscription_key, user_id);
-                string src = System.Web.HttpUtility.UrlEncode(src_text);
-                string result_json = Toolkit.Web.WebService.PostFormDataToUrl(url, new Dictionary<string, string>() { { Const.TranslateSrcParam, src }, });
+                string result_json = Toolkit.Web.WebService.PostFormDataToUrl(url, new Dictionary<string, string>() { { Const.TranslateSrcParam, src_text }, });
                 dynamic obj = Toolkit.Json.JsonService.DeserializeFromString<dynamic>(result_json);
                 if (obj != null && obj[Const.ResultFlagParam])
                 {
@@ -566,7 +563,6 @@ namespace Toolkit.ElaticEarch
                 }
 
                 string url = string.Format(Const.Translate_GoogleURL, Cache.RemoteElaticEarchUrl_Translate_Google, Cache.ApiAuth, from_lan, to_lan,user_id);
-                string src = System.Web.HttpUtility.UrlEncode(src_text);
                 // A raw service-account JSON, recognised by containing both "project_id" and
                 // "private_key", is Base64-encoded before it is sent. Base64 text has no
                 // underscore, so the encoded key passed to the retry is not encoded again.
@@ -574,7 +570,7 @@ namespace Toolkit.ElaticEarch
                 {
                     key_json = CommonService.EncodeBase64(Cache.FileCharset, key_json);
                 }
-                string result_json = Toolkit.Web.WebService.PostFormDataToUrl(url, new Dictionary<string, string>() { { Const.TranslateSrcParam, src },{ Const.TranslateSecretParam, key_json } });
+                string result_json = Toolkit.Web.WebService.PostFormDataToUrl(url, new Dictionary<string, string>() { { Const.TranslateSrcParam, src_text },{ Const.TranslateSecretParam, key_json } });
                 dynamic obj = Toolkit.Json.JsonService.DeserializeFromString<dynamic>(result_json);
                 if (obj != null && obj[Const.ResultFlagParam])
                 {
@@ -658,7 +654,7 @@ namespace Toolkit.ElaticEarch
 
             string batch_dst_json = "";
             string url = string.Format(Const.Translate_GoogleURL, Cache.RemoteElaticEarchUrl_Translate_GoogleBatch, Cache.ApiAuth, from_lan, to_lan,user_id);
-            string src_batch = System.Web.HttpUtility.UrlEncode(Toolkit.Json.JsonService.SerializeToStringByWebHelper(src_text_list));
+            string src_batch = Toolkit.Json.JsonService.SerializeToStringByWebHelper(src_text_list);
             if (key_json.Contains("project_id") && key_json.Contains("private_key"))
             {
                 key_json = CommonService.EncodeBase64(Cache.FileCharset, key_json);

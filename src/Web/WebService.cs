@@ -92,6 +92,10 @@ namespace Toolkit.Web {
             }
           }
         }
+        // An error response is closed whether or not it was read, so its connection is freed.
+        if(response2 != null) {
+          response2.Close();
+        }
       }
 
       return result;
@@ -149,6 +153,9 @@ namespace Toolkit.Web {
             }
           }
         }
+        if(response2 != null) {
+          response2.Close();
+        }
       }
 
       return result;
@@ -205,6 +212,9 @@ namespace Toolkit.Web {
             }
           }
         }
+        if(response2 != null) {
+          response2.Close();
+        }
       }
       return result;
     }
@@ -258,6 +268,9 @@ namespace Toolkit.Web {
               result = sr.ReadToEnd();
             }
           }
+        }
+        if(response2 != null) {
+          response2.Close();
         }
       }
       return result;
@@ -314,6 +327,9 @@ namespace Toolkit.Web {
               result = sr.ReadToEnd();
             }
           }
+        }
+        if(response2 != null) {
+          response2.Close();
         }
       }
       return result;
@@ -428,11 +444,11 @@ namespace Toolkit.Web {
       os.Write(bytes, 0, bytes.Length);
       os.Close();
       try {
-        var res = req.GetResponse();
-        var sr = new StreamReader(res.GetResponseStream(), encoding);
-        result = sr.ReadToEnd();
-        sr.Close();
-        res.Close();
+        using(var res = req.GetResponse()) {
+          using(var sr = new StreamReader(res.GetResponseStream(), encoding)) {
+            result = sr.ReadToEnd();
+          }
+        }
       }
       catch (WebException we) {
         var response = (HttpWebResponse) we.Response;
@@ -443,6 +459,9 @@ namespace Toolkit.Web {
               result = sr.ReadToEnd();
             }
           }
+        }
+        if(response != null) {
+          response.Close();
         }
       }
       return result;
@@ -458,7 +477,7 @@ namespace Toolkit.Web {
       var list = new List<string>();
 
       foreach(var item in dataDic) {
-        list.Add(string.Format("{0}={1}", item.Key, item.Value));
+        list.Add(string.Format("{0}={1}", item.Key, System.Web.HttpUtility.UrlEncode(item.Value)));
       }
 
       string post_data = string.Join("&", list);
@@ -473,15 +492,19 @@ namespace Toolkit.Web {
       }else {
         httpWebRequest.ContentType = "application/x-javascript";
       }
+      httpWebRequest.Timeout = timeOut;
+      if(!string.IsNullOrEmpty(cookie)) {
+        httpWebRequest.Headers.Add("Cookie", cookie);
+      }
 
       try {
-        // A failure while opening or writing the request stream returns the exception message as
-        // the result, so callers cannot tell it apart from a response body.
+        // A failure while opening or writing the request stream returns the empty result, as a
+        // failed request does below.
         requestWriter = new StreamWriter(httpWebRequest.GetRequestStream());
         requestWriter.Write(post_data);
       }
       catch(Exception error) {
-        return error.Message;
+        return result;
       }
       finally {
         if(requestWriter != null) {
@@ -504,6 +527,9 @@ namespace Toolkit.Web {
               result = sr.ReadToEnd();
             }
           }
+        }
+        if(response != null) {
+          response.Close();
         }
       }
       return result;

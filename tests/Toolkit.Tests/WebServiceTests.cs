@@ -14,7 +14,7 @@ namespace Toolkit.Tests
 {
     /// <summary>
     /// A local listener that answers with what it got: the method and raw URL, the headers, a blank
-    /// line and the body. A path /status/N answers that status.
+    /// line and the body. A path /status/N answers that status; /slow answers after three seconds.
     /// </summary>
     public sealed class EchoServer : IDisposable
     {
@@ -50,6 +50,10 @@ namespace Toolkit.Tests
                 echo.Append(name + ": " + request.Headers[name] + "\n");
             }
             echo.Append("\n" + new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd());
+            if (request.Url.AbsolutePath == "/slow")
+            {
+                Thread.Sleep(3000);
+            }
             if (request.Url.AbsolutePath.StartsWith("/status/"))
             {
                 context.Response.StatusCode = int.Parse(request.Url.AbsolutePath.Substring(8));
@@ -146,11 +150,16 @@ namespace Toolkit.Tests
             Assert.StartsWith("POST", WebService.PostDataToUrl(echo.Url + "status/400", "x"));
             Assert.Equal("", WebService.PostDataToUrl(echo.Url + "status/404", "x"));
 
-            var form = WebService.PostFormDataToUrl(echo.Url + "form", new Dictionary<string, string> { { "a", "1" }, { "b", "2" } });
+            var form = WebService.PostFormDataToUrl(echo.Url + "form", new Dictionary<string, string> { { "a", "1" }, { "b", "x&y=z é" } }, cookie: "k=v");
             Assert.Contains("Content-Type: application/x-javascript\n", form);
-            Assert.EndsWith("\n\na=1&b=2", form);
+            Assert.Contains("Cookie: k=v\n", form);
+            Assert.EndsWith("\n\na=1&b=x%26y%3dz+%c3%a9", form);
             Assert.Contains("Content-Type: application/x-www-form-urlencoded\n", WebService.PostFormDataToUrl(echo.Url + "form", new Dictionary<string, string>(), ContentType: "form"));
             Assert.StartsWith("POST", WebService.PostFormDataToUrl(echo.Url + "status/404", new Dictionary<string, string> { { "a", "1" } }));
+            // The listener answers after three seconds; the call gives up at half a second.
+            var clock = Stopwatch.StartNew();
+            Assert.Equal("", WebService.PostFormDataToUrl(echo.Url + "slow", new Dictionary<string, string>(), 500));
+            Assert.True(clock.ElapsedMilliseconds < 2500, clock.ElapsedMilliseconds.ToString());
         }
 
         [Fact]
