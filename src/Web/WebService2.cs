@@ -25,6 +25,7 @@ namespace Toolkit.Web
             var client = new RestClient(url);
 
             var request = new RestRequest(url, Method.POST);
+            request.Timeout = timeOut;
 
             if (headers != null && headers.Count() > 0)
             {
@@ -33,6 +34,7 @@ namespace Toolkit.Web
                     request.AddHeader(kv.Key, kv.Value);
                 }
             }
+            AddCookies(request, cookie);
 
             // The string is handed to AddJsonBody as it is, so json_data should already hold
             // serialized JSON.
@@ -57,6 +59,7 @@ namespace Toolkit.Web
             var client = new RestClient(url);
 
             var request = new RestRequest(url, Method.POST);
+            request.Timeout = timeOut;
             if (headers != null && headers.Count() > 0)
             {
                 foreach (var kv in headers)
@@ -64,6 +67,7 @@ namespace Toolkit.Web
                     request.AddHeader(kv.Key, kv.Value);
                 }
             }
+            AddCookies(request, cookie);
             // Each pair is appended to the URL query string rather than sent as a form body, so
             // the POST has no body.
             if (query_parameters != null && query_parameters.Count() > 0)
@@ -83,6 +87,26 @@ namespace Toolkit.Web
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// RestSharp sends cookies from its own container and drops a Cookie header, so each
+        /// "name=value" pair of the cookie text is added as a cookie.
+        /// </summary>
+        private static void AddCookies(RestRequest request, string cookie)
+        {
+            if (string.IsNullOrEmpty(cookie))
+            {
+                return;
+            }
+            foreach (var pair in cookie.Split(';'))
+            {
+                var at = pair.IndexOf('=');
+                if (at > 0)
+                {
+                    request.AddCookie(pair.Substring(0, at).Trim(), pair.Substring(at + 1).Trim());
+                }
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -165,18 +165,25 @@ namespace Toolkit.Tests
         [Fact]
         public void RestSharp_posts_and_ping_reach_localhost()
         {
-            var json = WebService2.PostDataToUrlByRestSharp(echo.Url + "json", "{\"a\":1}", headers: new Dictionary<string, string> { { "X-Token", "t2" } });
+            var json = WebService2.PostDataToUrlByRestSharp(echo.Url + "json", "{\"a\":1}", cookie: "k=v; s=t", headers: new Dictionary<string, string> { { "X-Token", "t2" } });
             Assert.StartsWith("POST /json\n", json);
             Assert.Contains("X-Token: t2\n", json);
+            Assert.Contains("Cookie: k=v; s=t\n", json);
             Assert.Contains("application/json", json);
             Assert.EndsWith("\n\n{\"a\":1}", json);
-            var query = WebService2.PostDataToUrlByRestSharp(echo.Url + "query", new Dictionary<string, string> { { "a", "1" }, { "b", "x y" } });
+            var query = WebService2.PostDataToUrlByRestSharp(echo.Url + "query", new Dictionary<string, string> { { "a", "1" }, { "b", "x y" } }, cookie: "k=v");
             Assert.StartsWith("POST /query?a=1&b=x%20y\n", query);
+            Assert.Contains("Cookie: k=v\n", query);
             Assert.EndsWith("\n\n", query);
 
             Assert.True(WebService2.PingHost("127.0.0.1"));
             Assert.Equal("127.0.0.1", WebService2.GetDomainIP("127.0.0.1"));
             Assert.Contains(WebService2.GetDomainIP("localhost"), new[] { "127.0.0.1", "::1" });
+            // The listener answers after three seconds; each post gives up at half a second.
+            var clock = Stopwatch.StartNew();
+            Assert.Equal("", WebService2.PostDataToUrlByRestSharp(echo.Url + "slow", "{}", 500));
+            Assert.Equal("", WebService2.PostDataToUrlByRestSharp(echo.Url + "slow", new Dictionary<string, string>(), 500));
+            Assert.True(clock.ElapsedMilliseconds < 2500, clock.ElapsedMilliseconds.ToString());
         }
 
         [Fact]
