@@ -34,8 +34,8 @@ namespace Toolkit.Translate
         #region 文本翻译
 
         /// <summary>
-        /// Keyed by appId with the time of the last Baidu call; shared by every caller and not
-        /// synchronized.
+        /// Keyed by appId with the time of the last Baidu call; shared by every caller, so it is
+        /// read and written under a lock on itself.
         /// </summary>
         public static Dictionary<string, DateTime> HistoryRequest = new Dictionary<string, DateTime>();
 
@@ -153,9 +153,11 @@ namespace Toolkit.Translate
         public static string TranslateTextByBaidu(string srcText, string from_lan = "zh", string to_lan = "en", string appId = "", string secretKey = "")
         {
             //判断接口调用是否超出频率
-            if (HistoryRequest.Where(s => s.Key == appId).Count() > 0)
+            DateTime LastRequestTime;
+            bool known;
+            lock (HistoryRequest) { known = HistoryRequest.TryGetValue(appId, out LastRequestTime); }
+            if (known)
             {
-                DateTime LastRequestTime = HistoryRequest[appId];
                 TimeSpan timeSpan = DateTime.Now - LastRequestTime;
                 // If the last call for this appId was under a second ago, sleep 1.5 s, so
                 // consecutive calls are spaced at least that long apart; the wait is fixed, not
@@ -189,22 +191,25 @@ namespace Toolkit.Translate
             // Timeout is 6000 ms; GetResponse throws on timeout or HTTP error, and the history
             // time is then not updated.
             request.Timeout = 6000;
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            Stream myResponseStream = response.GetResponseStream();
-            StreamReader myStreamReader = new StreamReader(myResponseStream, Encoding.GetEncoding("utf-8"));
-            string json = myStreamReader.ReadToEnd();
-            myStreamReader.Close();
-            myResponseStream.Close();
-            //记录发起接口请求的时间
-            if (HistoryRequest.Where(s => s.Key == appId).Count() > 0)
+            string json;
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (StreamReader myStreamReader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding("utf-8")))
             {
-                // The time is recorded after the reply arrives, so the one-second window starts
-                // from the end of the call.
-                HistoryRequest[appId] = DateTime.Now;
+                json = myStreamReader.ReadToEnd();
             }
-            else
+            //记录发起接口请求的时间
+            lock (HistoryRequest)
             {
-                HistoryRequest.Add(appId, DateTime.Now);
+                if (HistoryRequest.Where(s => s.Key == appId).Count() > 0)
+                {
+                    // The time is recorded after the reply arrives, so the one-second window
+                    // starts from the end of the call.
+                    HistoryRequest[appId] = DateTime.Now;
+                }
+                else
+                {
+                    HistoryRequest.Add(appId, DateTime.Now);
+                }
             }
             string result = "";
             if (!string.IsNullOrWhiteSpace(json))
