@@ -128,7 +128,11 @@ namespace Toolkit.Imaging
                         margin_right = heightOriginal - widthOriginal - margin_left;
                     }
                 }
-                return AddWhiteToImage(image, margin_top, margin_right, margin_bottom, margin_left);
+                // The padded copy is returned, so the downloaded or zoomed picture is released.
+                using (image)
+                {
+                    return AddWhiteToImage(image, margin_top, margin_right, margin_bottom, margin_left);
+                }
             }
         }
         /// <summary>
@@ -153,7 +157,7 @@ namespace Toolkit.Imaging
             // The picture is drawn at the left and top margin offsets. The source rectangle covers
             // the whole canvas, so only the part inside the picture is actually copied.
             gfx.DrawImage(Img, MarginLeft, MarginTop, rect_Lid, GraphicsUnit.Pixel);
-            gfx.Dispose(); System.GC.Collect();
+            sb.Dispose(); gfx.Dispose(); System.GC.Collect();
             return bmp;
         }
 
@@ -174,7 +178,7 @@ namespace Toolkit.Imaging
             SolidBrush sb = new SolidBrush(Color.White);
             gfx.FillRectangle(sb, rect_Lid); //将图片画到白色区域下方
             gfx.DrawImage(Img, 0, Margin, rect_Lid, GraphicsUnit.Pixel);
-            gfx.Dispose(); System.GC.Collect();
+            sb.Dispose(); gfx.Dispose(); System.GC.Collect();
             return bmp;
         }
         #endregion
@@ -186,11 +190,12 @@ namespace Toolkit.Imaging
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Image ZoomPicture(Image SourceImage, int TargetWidth, int TargetHeight)
         {
+            Bitmap bm = null;
             try
             {
                 // The result is always TargetWidth by TargetHeight. Any space the scaled picture
                 // leaves is white.
-                Bitmap bm = new Bitmap(TargetWidth, TargetHeight);
+                bm = new Bitmap(TargetWidth, TargetHeight);
                 // The canvas takes the source's resolution when it has one, as AddWhiteToImage
                 // does; libgdiplus reports 0 for a new bitmap and for some JPEGs.
                 if (SourceImage.HorizontalResolution > 0 && SourceImage.VerticalResolution > 0) { bm.SetResolution(SourceImage.HorizontalResolution, SourceImage.VerticalResolution); }
@@ -229,11 +234,12 @@ namespace Toolkit.Imaging
                     }
                 }
                 g.DrawImage(SourceImage, (TargetWidth - newWidth) / 2, (TargetHeight - newHeight) / 2, newWidth, newHeight);
+                g.Dispose();
                 // The source image is disposed here, so callers must not use it after this call.
-                // On any error the method logs and returns null.
+                // On any error the method logs, releases the canvas and returns null.
                 SourceImage.Dispose(); return bm;
             }
-            catch (Exception ex) { LogService.LogText(ex.ToString()); return null; }
+            catch (Exception ex) { LogService.LogText(ex.ToString()); if (bm != null) bm.Dispose(); return null; }
         }
         #endregion
 
@@ -258,7 +264,7 @@ namespace Toolkit.Imaging
                 }
                 // The whole file is copied into memory so the decoded image does not keep the file
                 // open.
-                using (FileStream fs = new FileStream(originalPath, FileMode.Open)) //将图片读入Stream,否则图片没完成，页面输出图片就已显示
+                using (FileStream fs = new FileStream(originalPath, FileMode.Open, FileAccess.Read)) //将图片读入Stream,否则图片没完成，页面输出图片就已显示
                 {
                     using (BinaryReader br = new BinaryReader(fs))
                     {
@@ -280,7 +286,7 @@ namespace Toolkit.Imaging
                 SizeF waterMarkSizeF = new SizeF();
                 // Fonts are tried from largest to smallest, and the first size whose measured
                 // width fits inside the picture is kept.
-                for (int i = 0; i < 7; i++) //循环字体，使字体能够正好放下水印
+                for (int i = 0; i < sizes.Length; i++) //循环字体，使字体能够正好放下水印
                 {
                     waterMarkFont = new Font("Arial", sizes[i], FontStyle.Bold);
                     waterMarkSizeF = g.MeasureString(waterWords, waterMarkFont);
@@ -299,7 +305,7 @@ namespace Toolkit.Imaging
                     case ImagePosition.LeftTop: x = (float)(waterMarkWidth / 2); y = (float)(waterMarkHeight / 2); break;
                     case ImagePosition.RightTop: x = (float)(picWidth - waterMarkWidth - 10); y = (float)waterMarkHeight; break;
                     case ImagePosition.RigthBottom: x = (float)(picWidth - waterMarkWidth - 10); y = (float)(picHeight - waterMarkHeight - 10); break;
-                    case ImagePosition.TopMiddle: x = (float)(picWidth / 2); y = (float)(waterMarkWidth); break;
+                    case ImagePosition.TopMiddle: x = (float)(picWidth / 2); y = (float)(waterMarkHeight); break;
                     default: x = (float)(waterMarkWidth); y = (float)(picHeight - waterMarkHeight - 10); break;
                 }
                 #endregion
@@ -319,7 +325,7 @@ namespace Toolkit.Imaging
                 g.DrawString(waterWords, waterMarkFont, whiteBrush, waterMarkRectF); //绘制文字
                 #endregion
                 // The output is always saved as JPEG, whatever the extension of savePath.
-                originalImage = map; originalImage.Save(savePath, System.Drawing.Imaging.ImageFormat.Jpeg);
+                map.Save(savePath, System.Drawing.Imaging.ImageFormat.Jpeg);
             }
             catch (Exception ex) { LogService.LogText(ex.ToString()); }
             finally
