@@ -316,22 +316,25 @@ namespace Toolkit.ElaticEarch
         {
             get
             {
-                // Filling happens only when the table is empty. Concurrent first reads can both
-                // try to add, and Dictionary.Add throws on the duplicate key.
-                if (_CountryName == null || _CountryName.Count() == 0)
+                // Filling happens only when the table is empty, under a lock so that concurrent
+                // first reads don't both add.
+                lock (_CountryName)
                 {
-                    _CountryName.Add("my", "马来西亚");
-                    _CountryName.Add("th", "泰国");
-                    _CountryName.Add("vn", "越南");
-                    _CountryName.Add("ph", "菲律宾");
-                    _CountryName.Add("sg", "新加坡");
-                    _CountryName.Add("id", "印尼");
-                    _CountryName.Add("au", "澳大利亚");
-                    _CountryName.Add("de", "德国");
-                    _CountryName.Add("fr", "法国");
-                    // The key is "uk" rather than the ISO code "gb"; lookups must use these exact
-                    // lowercase keys.
-                    _CountryName.Add("uk", "英国");
+                    if (_CountryName == null || _CountryName.Count() == 0)
+                    {
+                        _CountryName.Add("my", "马来西亚");
+                        _CountryName.Add("th", "泰国");
+                        _CountryName.Add("vn", "越南");
+                        _CountryName.Add("ph", "菲律宾");
+                        _CountryName.Add("sg", "新加坡");
+                        _CountryName.Add("id", "印尼");
+                        _CountryName.Add("au", "澳大利亚");
+                        _CountryName.Add("de", "德国");
+                        _CountryName.Add("fr", "法国");
+                        // The key is "uk" rather than the ISO code "gb"; lookups must use these exact
+                        // lowercase keys.
+                        _CountryName.Add("uk", "英国");
+                    }
                 }
                 return _CountryName;
             }
