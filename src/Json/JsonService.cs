@@ -3,7 +3,6 @@ using System.Data;
 using System.Web.Script.Serialization;
 using System.Web.Helpers;
 using System.Text.RegularExpressions;
-using System.Web.Script.Serialization;
 
 using Newtonsoft;
 using System.Runtime.CompilerServices;

@@ -2,13 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.IO;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Web;
 using System.Web.Hosting;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 
 
