@@ -299,14 +299,14 @@ namespace Toolkit.Imaging
                 float x; float y;
                 switch (position)
                 {
-                    case ImagePosition.BottomMiddle: x = (float)(picWidth / 2); y = (float)(picHeight - waterMarkHeight - 10); break;
-                    case ImagePosition.Center: x = (float)(picWidth / 2); y = (float)(picHeight / 2); break;
-                    case ImagePosition.LeftBottom: x = (float)waterMarkWidth; y = (float)(picHeight - waterMarkHeight - 10); break;
-                    case ImagePosition.LeftTop: x = (float)(waterMarkWidth / 2); y = (float)(waterMarkHeight / 2); break;
-                    case ImagePosition.RightTop: x = (float)(picWidth - waterMarkWidth - 10); y = (float)waterMarkHeight; break;
-                    case ImagePosition.RigthBottom: x = (float)(picWidth - waterMarkWidth - 10); y = (float)(picHeight - waterMarkHeight - 10); break;
-                    case ImagePosition.TopMiddle: x = (float)(picWidth / 2); y = (float)(waterMarkHeight); break;
-                    default: x = (float)(waterMarkWidth); y = (float)(picHeight - waterMarkHeight - 10); break;
+                    case ImagePosition.BottomMiddle: x = picWidth / 2; y = picHeight - waterMarkHeight - 10; break;
+                    case ImagePosition.Center: x = picWidth / 2; y = picHeight / 2; break;
+                    case ImagePosition.LeftBottom: x = waterMarkWidth; y = picHeight - waterMarkHeight - 10; break;
+                    case ImagePosition.LeftTop: x = waterMarkWidth / 2; y = waterMarkHeight / 2; break;
+                    case ImagePosition.RightTop: x = picWidth - waterMarkWidth - 10; y = waterMarkHeight; break;
+                    case ImagePosition.RigthBottom: x = picWidth - waterMarkWidth - 10; y = picHeight - waterMarkHeight - 10; break;
+                    case ImagePosition.TopMiddle: x = picWidth / 2; y = waterMarkHeight; break;
+                    default: x = waterMarkWidth; y = picHeight - waterMarkHeight - 10; break;
                 }
                 #endregion
                 // The text is centred in its rectangle, so the rectangle starts half the text

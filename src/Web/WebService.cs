@@ -514,7 +514,7 @@ namespace Toolkit.Web {
         }
       }
       try {
-        using(StreamReader sr = new StreamReader(((HttpWebResponse)(httpWebRequest.GetResponse())).GetResponseStream())) {
+        using(StreamReader sr = new StreamReader(httpWebRequest.GetResponse().GetResponseStream())) {
           result = sr.ReadToEnd();
           sr.Close();
         }

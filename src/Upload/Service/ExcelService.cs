@@ -72,7 +72,7 @@ namespace Toolkit.Upload.Service
                         {
                             // AutoSizeColumn gives the starting width, and the byte-length pass
                             // below may only enlarge it.
-                            sheet.AutoSizeColumn((int)j);
+                            sheet.AutoSizeColumn(j);
                         }
                         
                         for (int j = 0; j <= dt.Columns.Count; j++)
