@@ -149,9 +149,8 @@ namespace Toolkit.Timing
         public static DateTime GetDateTime(int timeStamp)
         {
             DateTime dateTimeStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            // There are 10,000,000 ticks per second. The cast to long comes before the multiply so
-            // that it cannot overflow int.
-            long lTime = ((long)timeStamp * 10000000);
+            // TicksPerSecond is a long, so the multiply is done in long and cannot overflow int.
+            long lTime = timeStamp * TimeSpan.TicksPerSecond;
             TimeSpan toNow = new TimeSpan(lTime);
             return dateTimeStart.Add(toNow).ToLocalTime();
         }
