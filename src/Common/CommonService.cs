@@ -339,8 +339,7 @@ namespace Toolkit.Common
                 {
                     i = skuArr.Length + 2;
                 }
-                char[] charArray = skustr.ToArray();
-                strArr[num2] = new string(charArray);
+                strArr[num2] = skustr;
                 num2++;
             }
             if (math % 2 == 0)
@@ -429,8 +428,7 @@ namespace Toolkit.Common
                 {
                     i = skuArr.Length + 2;
                 }
-                char[] charArray = skustr.ToArray();
-                strArr[num2] = new string(charArray);
+                strArr[num2] = skustr;
                 num2++;
             }
             if (math % 2 == 0)
@@ -517,8 +515,7 @@ namespace Toolkit.Common
                 {
                     i = skuArr.Length + 2;
                 }
-                char[] charArray = skustr.ToArray();
-                strArr[num2] = new string(charArray);
+                strArr[num2] = skustr;
                 num2++;
             }
             if (math % 2 == 0)
@@ -867,8 +864,7 @@ namespace Toolkit.Common
             int num = sku.Length % (math + 1);
             if (user_id.Equals("1000102511"))
             {
-                var i = 0;
-                i = sku.Length;
+                var i = sku.Length;
                 if (sku.Length % (math + 1) != 0 && sku.Length > 10)
                 {
                     for (int j = sku.Length % (math + 1); j >= 0; j--)
@@ -914,8 +910,7 @@ namespace Toolkit.Common
                 {
                     i = cArr.Length + 2;
                 }
-                char[] charArray = newOne.ToArray();
-                strArr[useInd] = new string(charArray);
+                strArr[useInd] = newOne;
                 useInd++;
             }
 
@@ -1135,8 +1130,7 @@ namespace Toolkit.Common
             if ((user_id.Equals("1000102511") || force_check) && use_old_bool)
             {
 
-                var i = 0;
-                i = sku.Length;
+                var i = sku.Length;
                 if (sku.Length % (math + 1) != 0 && sku.Length > 10)
                 {
                     for (int j = sku.Length % (math + 1); j >= 0; j--)
@@ -1182,8 +1176,7 @@ namespace Toolkit.Common
                 {
                     i = cArr.Length + 2;
                 }
-                char[] charArray = newOne.ToArray();
-                strArr[useInd] = new string(charArray);
+                strArr[useInd] = newOne;
                 useInd++;
             }
 

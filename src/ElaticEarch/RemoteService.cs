@@ -41,7 +41,7 @@ namespace Toolkit.ElaticEarch
                 // Moving the check time back one hour makes the cached service address look stale,
                 // so the retry can use a refreshed address. This step must come before the
                 // recursive call, or the retry would hit the same address.
-                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                 result = GetLazadaDetailJsonByRemoteES(item_id, country, try_count);
             }
             return result;
@@ -58,7 +58,7 @@ namespace Toolkit.ElaticEarch
             if ((result == null || !result.Success) && try_count < 1)
             {
                 try_count++;
-                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                 result = GetLazadaDetailJsonByRemoteES2(item_id, country, try_count);
             }
             return result;
@@ -83,7 +83,7 @@ namespace Toolkit.ElaticEarch
             if (string.IsNullOrWhiteSpace(result) && try_count < 1)
             {
                 try_count++;
-                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                 result = GetTaobaoDetailJsonByRemoteES(item_id, try_count);
             }
             return result;
@@ -127,7 +127,7 @@ namespace Toolkit.ElaticEarch
             if (string.IsNullOrWhiteSpace(result) && try_count < 1)
             {
                 try_count++;
-                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                 result = GetPingduoduoDetailJsonByRemoteES(item_id, try_count);
             }
             return result;
@@ -159,7 +159,7 @@ namespace Toolkit.ElaticEarch
             if (string.IsNullOrWhiteSpace(result_str) && try_count < 1)
             {
                 try_count++;
-                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                 // The retry result is returned directly, unlike the other methods that assign it
                 // to a local first.
                 return GetPingduoduoKeywordJsonByRemoteES(keyword, current_page, max_page, need_recrawl_all, flip, try_count);
@@ -188,7 +188,7 @@ namespace Toolkit.ElaticEarch
             if (string.IsNullOrWhiteSpace(result) && try_count < 1)
             {
                 try_count++;
-                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                 result = GetCustomProductDetailJsonByRemoteES(data_id, try_count);
             }
             return result;
@@ -209,7 +209,7 @@ namespace Toolkit.ElaticEarch
             if (string.IsNullOrWhiteSpace(result) && try_count < 1)
             {
                 try_count++;
-                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                 result = GetEcsaleProductDetailJsonByRemoteES(data_id, try_count);
             }
             return result;
@@ -230,7 +230,7 @@ namespace Toolkit.ElaticEarch
             if (string.IsNullOrWhiteSpace(result) && try_count < 1)
             {
                 try_count++;
-                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                 result = GetEcsaleProductDetailJsonByRemoteES2(data_id, try_count);
             }
             return result;
@@ -263,7 +263,7 @@ namespace Toolkit.ElaticEarch
             if (string.IsNullOrWhiteSpace(result) && try_count < 1)
             {
                 try_count++;
-                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                 result = GetTranslateJsonByES_Baidu(src_text, from_lan, to_lan, api_key, secret_key, user_id,try_count);
             }
             return result;
@@ -310,7 +310,7 @@ namespace Toolkit.ElaticEarch
             if (string.IsNullOrWhiteSpace(batch_dst_json) && try_count < 1)
             {
                 try_count++;
-                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                 result = GetTranslateJsonByESBatch_Baidu(src_text_list, from_lan, to_lan, api_key, secret_key, user_id, try_count);
             }
             return result;
@@ -352,7 +352,7 @@ namespace Toolkit.ElaticEarch
             if (string.IsNullOrWhiteSpace(batch_dst_json) && try_count < 1)
             {
                 try_count++;
-                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                 result = GetTranslateJsonByESBatch_Bing(src_text_list, from_lan, to_lan, subscription_key, user_id, try_count);
             }
             return result;
@@ -458,8 +458,7 @@ namespace Toolkit.ElaticEarch
                 }
                 if (to_lan == Cache.LANGUAGES_CHT && from_lan == Cache.LANGUAGES_ENG)
                 {
-                    string result2 = Toolkit.Translate.TranslateService.ToTraditionalChinese(src_text);
-                    return result2;
+                    return Toolkit.Translate.TranslateService.ToTraditionalChinese(src_text);
                 }
                 string url = string.Format(Const.Translate_BingURL, Cache.RemoteElaticEarchUrl_Translate_Bing, Cache.ApiAuth, from_lan, to_lan, subscription_key, user_id);
                 string result_json = Toolkit.Web.WebService.PostFormDataToUrl(url, new Dictionary<string, string>() { { Const.TranslateSrcParam, src_text }, });
@@ -482,7 +481,7 @@ namespace Toolkit.ElaticEarch
                 if (string.IsNullOrWhiteSpace(result) && try_count < 1)
                 {
                     try_count++;
-                    Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                    Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                     result = GetTranslateJsonByES_Bing(src_text, from_lan, to_lan, subscription_key, user_id, try_count);
 
                 }
@@ -517,7 +516,7 @@ namespace Toolkit.ElaticEarch
                 if (string.IsNullOrWhiteSpace(result) && try_count < 1)
                 {
                     try_count++;
-                    Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                    Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                     result = GetTextFromImageByES_Baidu(src_url, api_key, secret_key, user_id, try_count);
                 }
 
@@ -558,8 +557,7 @@ namespace Toolkit.ElaticEarch
 
                 if (to_lan == Cache.LANGUAGES_ZH_CN && from_lan == Cache.LANGUAGES_ENG)
                 {
-                    string result2 = Toolkit.Translate.TranslateService.ToTraditionalChinese(src_text);
-                    return result2;
+                    return Toolkit.Translate.TranslateService.ToTraditionalChinese(src_text);
                 }
 
                 string url = string.Format(Const.Translate_GoogleURL, Cache.RemoteElaticEarchUrl_Translate_Google, Cache.ApiAuth, from_lan, to_lan,user_id);
@@ -588,7 +586,7 @@ namespace Toolkit.ElaticEarch
                 if (string.IsNullOrWhiteSpace(result) && try_count < 1)
                 {
                     try_count++;
-                    Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                    Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                     result = GetTranslateJsonByES_Google(src_text, from_lan, to_lan, key_json, user_id, try_count);
 
                 }
@@ -668,7 +666,7 @@ namespace Toolkit.ElaticEarch
             if (string.IsNullOrWhiteSpace(batch_dst_json) && try_count < 1)
             {
                 try_count++;
-                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                 result = GetTranslateJsonByESBatch_Google(src_text_list, from_lan, to_lan, key_json, user_id, try_count);
             }
             return result;
@@ -696,7 +694,7 @@ namespace Toolkit.ElaticEarch
                 if (try_count < 1)
                 {
                     try_count++;
-                    Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1); ;
+                    Cache.RemoteElaticEarchUrlCheckTime = DateTime.Now.AddHours(-1);
                     result = GetFenciByES_Jieba(text, user_id, app_key,try_count);
                 }
             }

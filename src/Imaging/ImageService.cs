@@ -47,12 +47,10 @@ namespace Toolkit.Imaging
             var client = new Baidu.Aip.Ocr.Ocr(API_KEY, SECRET_KEY);
             client.Timeout = 60000;  // 修改超时时间
 
-            string url = imageUrl;
-
             #region 通用文字识别
             // The result is read as a dynamic object. If the service returns no words_result_num,
             // the count is null and the method returns an empty string instead of throwing.
-            var resultJObj = System.Web.Helpers.Json.Decode(client.GeneralBasicUrl(url).ToString());
+            var resultJObj = System.Web.Helpers.Json.Decode(client.GeneralBasicUrl(imageUrl).ToString());
             var wordResultCount = resultJObj.words_result_num; var word_resultObj = resultJObj.words_result;
             var textList = new List<string>();
             if (wordResultCount != null && wordResultCount > 0)

@@ -99,8 +99,7 @@ namespace Toolkit.Json
             // Without this, JavaScriptSerializer throws once the output exceeds its default length
             // limit.
             convertJson.MaxJsonLength = Int32.MaxValue; //取得最大数值
-            string result = convertJson.Serialize(obj);
-            return result;
+            return convertJson.Serialize(obj);
         }
 
         /// <summary>
@@ -194,7 +193,6 @@ namespace Toolkit.Json
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string SerializeDataTableToStringByJsonNet(DataTable table)
         {
-            var returnString = string.Empty;
             // Json.NET writes a DataTable as an array of row objects keyed by column name.
             return Newtonsoft.Json.JsonConvert.SerializeObject(table);
         }

@@ -34,7 +34,6 @@ namespace Toolkit.Translate
         public static List<string> TranslateTextByBingBatch(List<string> srcText, string subscriptionKey, string to_lan = "en")
         {
             List<string> result_text_list = null;
-            string _subscriptionKey = subscriptionKey;
             string host = "https://api.cognitive.microsofttranslator.com";
             string route = "/translate?api-version=3.0&to=" + to_lan;
             // Each text becomes an object with a Text property, matching the array-of-objects body
@@ -52,7 +51,7 @@ namespace Toolkit.Translate
                 request.Method = HttpMethod.Post;
                 request.RequestUri = new Uri(host + route);
                 request.Content = new StringContent(requestBody, Encoding.UTF8, "application/json");
-                request.Headers.Add("Ocp-Apim-Subscription-Key", _subscriptionKey);
+                request.Headers.Add("Ocp-Apim-Subscription-Key", subscriptionKey);
                 // Send the request and get response.
                 dynamic response = System.Web.Helpers.Json.Decode(client.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
 
