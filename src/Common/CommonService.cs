@@ -39,12 +39,12 @@ namespace Toolkit.Common
         }
 
         // 从字符串中获取数字
-        public static double GetNumber(string aa)
+        public static double GetNumber(string str)
         {
             double val = 0;
             // Only the first number is used, with an optional minus sign and decimals. For example
             // "abc-12.5kg" gives -12.5. With no match, t[0] throws and the catch leaves 0.
-            string[] t = (from Match m in Regex.Matches(aa, @"-?[0-9]+(\.[0-9]+)?")
+            string[] t = (from Match m in Regex.Matches(str, @"-?[0-9]+(\.[0-9]+)?")
                           select m.Value).ToArray();
             if (t != null)
             {
@@ -314,14 +314,14 @@ namespace Toolkit.Common
                 char[] remove_char = sku.ToCharArray(0, 5);
                 sku = new String(sku.ToCharArray(5, sku.Length - 5)) + new String(remove_char);
             }
-            string str1 = "";
+            string new_sku = "";
             // This takes 3 characters ending math+1 places before the last one, so shopId needs at
             // least math+4 characters. For example, shopId "9876543" with math 2 gives a start of
             // 1 and the tag "876".
-            string str2 = shopId.Substring(shopId.Length - 1 - math - 3, 3).ToUpper();
+            string shop_tag = shopId.Substring(shopId.Length - 1 - math - 3, 3).ToUpper();
             char[] skuArr = sku.ToArray();
             string[] strArr = new string[skuArr.Length];
-            int num2 = 0;
+            int useInd = 0;
             // The SKU is split into consecutive groups of math+1 characters. Setting i past the
             // end stops the loop once the last group is taken.
             for (int i = 0; i <= skuArr.Length - 1; i++)
@@ -339,8 +339,8 @@ namespace Toolkit.Common
                 {
                     i = skuArr.Length + 2;
                 }
-                strArr[num2] = skustr;
-                num2++;
+                strArr[useInd] = skustr;
+                useInd++;
             }
             if (math % 2 == 0)
             {
@@ -357,15 +357,15 @@ namespace Toolkit.Common
                     }
                 }
             }
-            // The tag and ':' are prefixed to group math, or to index num2 when there are fewer
+            // The tag and ':' are prefixed to group math, or to index useInd when there are fewer
             // groups than that.
-            if (num2 < math)
+            if (useInd < math)
             {
-                strArr[num2] = str2 + ":" + strArr[num2];
+                strArr[useInd] = shop_tag + ":" + strArr[useInd];
             }
             else
             {
-                strArr[math] = str2 + ":" + strArr[math];
+                strArr[math] = shop_tag + ":" + strArr[math];
             }
 
             // Groups 0..math are emitted in reverse order, then the rest in order. For example,
@@ -373,7 +373,7 @@ namespace Toolkit.Common
             // "FG:", ":AB", "CDE", and finally "876:CDE:ABFG:".
             for (int i = math; i >= 0; i--)
             {
-                str1 += strArr[i];
+                new_sku += strArr[i];
             }
             for (int i = math + 1; i < strArr.Length; i++)
             {
@@ -381,11 +381,11 @@ namespace Toolkit.Common
                 {
                     if (!strArr[i].Length.Equals(""))
                     {
-                        str1 += strArr[i];
+                        new_sku += strArr[i];
                     }
                 }
             }
-            return str1;
+            return new_sku;
         }
 
         public static string encryptSKU3(string user_id, string shopId, string sku)
@@ -408,11 +408,11 @@ namespace Toolkit.Common
                 char[] remove_char = sku.ToCharArray(0, 5);
                 sku = new String(sku.ToCharArray(5, sku.Length - 5)) + new String(remove_char);
             }
-            string str1 = "";
-            string str2 = shopId.Substring(shopId.Length - 1 - math - 3, 3).ToUpper();
+            string new_sku = "";
+            string shop_tag = shopId.Substring(shopId.Length - 1 - math - 3, 3).ToUpper();
             char[] skuArr = sku.ToArray();
             string[] strArr = new string[skuArr.Length];
-            int num2 = 0;
+            int useInd = 0;
             for (int i = 0; i <= skuArr.Length - 1; i++)
             {
                 string skustr = "";
@@ -428,8 +428,8 @@ namespace Toolkit.Common
                 {
                     i = skuArr.Length + 2;
                 }
-                strArr[num2] = skustr;
-                num2++;
+                strArr[useInd] = skustr;
+                useInd++;
             }
             if (math % 2 == 0)
             {
@@ -446,18 +446,18 @@ namespace Toolkit.Common
                     }
                 }
             }
-            if (num2 < math)
+            if (useInd < math)
             {
-                strArr[num2] = str2 + ":" + strArr[num2];
+                strArr[useInd] = shop_tag + ":" + strArr[useInd];
             }
             else
             {
-                strArr[math] = str2 + ":" + strArr[math];
+                strArr[math] = shop_tag + ":" + strArr[math];
             }
 
             for (int i = math; i >= 0; i--)
             {
-                str1 += strArr[i];
+                new_sku += strArr[i];
             }
             for (int i = math + 1; i < strArr.Length; i++)
             {
@@ -465,11 +465,11 @@ namespace Toolkit.Common
                 {
                     if (!strArr[i].Length.Equals(""))
                     {
-                        str1 += strArr[i];
+                        new_sku += strArr[i];
                     }
                 }
             }
-            return str1;
+            return new_sku;
         }
 
         public static string encryptSKU(string user_id, string shopId,string sku, string salt = "A")
@@ -495,11 +495,11 @@ namespace Toolkit.Common
                 char[] remove_char = sku.ToCharArray(0, 5);
                 sku = new String(sku.ToCharArray(5, sku.Length - 5)) + new String(remove_char);
             }
-            string str1 = "";
-            string str2 = shopId.Substring(shopId.Length - 1 - math - 3, 3).ToUpper();
+            string new_sku = "";
+            string shop_tag = shopId.Substring(shopId.Length - 1 - math - 3, 3).ToUpper();
             char[] skuArr = sku.ToArray();
             string[] strArr = new string[skuArr.Length];
-            int num2 = 0;
+            int useInd = 0;
             for (int i = 0; i <= skuArr.Length - 1; i++)
             {
                 string skustr = "";
@@ -515,8 +515,8 @@ namespace Toolkit.Common
                 {
                     i = skuArr.Length + 2;
                 }
-                strArr[num2] = skustr;
-                num2++;
+                strArr[useInd] = skustr;
+                useInd++;
             }
             if (math % 2 == 0)
             {
@@ -533,18 +533,18 @@ namespace Toolkit.Common
                     }
                 }
             }
-            if (num2 < math)
+            if (useInd < math)
             {
-                strArr[num2] = str2 + ":" + strArr[num2];
+                strArr[useInd] = shop_tag + ":" + strArr[useInd];
             }
             else
             {
-                strArr[math] = str2 + ":" + strArr[math];
+                strArr[math] = shop_tag + ":" + strArr[math];
             }
 
             for (int i = math; i >= 0; i--)
             {
-                str1 += strArr[i];
+                new_sku += strArr[i];
             }
             for (int i = math + 1; i < strArr.Length; i++)
             {
@@ -552,11 +552,11 @@ namespace Toolkit.Common
                 {
                     if (!strArr[i].Length.Equals(""))
                     {
-                        str1 += strArr[i];
+                        new_sku += strArr[i];
                     }
                 }
             }
-            return str1;
+            return new_sku;
         }
 
         public static string EncodeSku(string shop_id, string sku, string salt)

@@ -10,10 +10,10 @@ namespace Toolkit.Timing
             DateTime Dt = TimeZoneInfo.ConvertTime(DateTime.Parse(sourceTime), TimeZoneInfo.Local, TimeZoneInfo.FindSystemTimeZoneById("Pacific Standard Time"));
             // This is UTC minus Pacific time for the same instant, so Hours gives the Pacific
             // offset, e.g. 8 in standard time and 7 in daylight time.
-            var slove = (TimeZoneInfo.ConvertTime(DateTime.Parse(sourceTime), TimeZoneInfo.Local, TimeZoneInfo.Utc) - Dt);
+            var offset = (TimeZoneInfo.ConvertTime(DateTime.Parse(sourceTime), TimeZoneInfo.Local, TimeZoneInfo.Utc) - Dt);
             // The result is a 17-digit timestamp, three spaces, then the offset, e.g. "...   8
             // hour".
-            return Dt.ToString("yyyyMMddHHmmssfff") + "   " + slove.Hours.ToString() + " hour";
+            return Dt.ToString("yyyyMMddHHmmssfff") + "   " + offset.Hours.ToString() + " hour";
         }
 
         /// <summary>
@@ -62,8 +62,8 @@ namespace Toolkit.Timing
 
             // UTC minus the parsed value gives the Pacific offset, as in the string overload
             // above.
-            var slove = (TimeZoneInfo.ConvertTime(DateTime.Parse(sourceTime), TimeZoneInfo.FindSystemTimeZoneById("Pacific Standard Time"), TimeZoneInfo.Utc) - Dt);
-            return Dt.ToString("yyyyMMddHHmmssfff") + "   " + slove.Hours.ToString() + " hour";
+            var offset = (TimeZoneInfo.ConvertTime(DateTime.Parse(sourceTime), TimeZoneInfo.FindSystemTimeZoneById("Pacific Standard Time"), TimeZoneInfo.Utc) - Dt);
+            return Dt.ToString("yyyyMMddHHmmssfff") + "   " + offset.Hours.ToString() + " hour";
         }
 
         /// <summary>
@@ -96,8 +96,8 @@ namespace Toolkit.Timing
         public static string SDKConvertDataTimeToPST(string sourceTime, TimeZoneInfo sourceTimeZone)
         {
             DateTime Dt = TimeZoneInfo.ConvertTime(DateTime.Parse(sourceTime), sourceTimeZone, TimeZoneInfo.FindSystemTimeZoneById("Pacific Standard Time"));
-            var slove = (TimeZoneInfo.ConvertTime(DateTime.Parse(sourceTime), sourceTimeZone, TimeZoneInfo.Utc) - Dt);
-            return Dt.ToString("yyyyMMddHHmmssfff") + "   " + slove.Hours.ToString() + " hour";
+            var offset = (TimeZoneInfo.ConvertTime(DateTime.Parse(sourceTime), sourceTimeZone, TimeZoneInfo.Utc) - Dt);
+            return Dt.ToString("yyyyMMddHHmmssfff") + "   " + offset.Hours.ToString() + " hour";
         }
 
         /// <summary>
@@ -164,16 +164,16 @@ namespace Toolkit.Timing
         {
             // Next(0, 9) gives 0 to 8. Seeding from a new Guid keeps calls made in the same tick
             // from sharing a seed.
-            int num1 = new Random(Guid.NewGuid().GetHashCode()).Next(0, 9);
+            int salt_digit = new Random(Guid.NewGuid().GetHashCode()).Next(0, 9);
             // Only a salt from 0 to 9 replaces the random digit. The default -1 keeps the random
             // one.
-            if (num_salt >= 0 && num_salt <= 9) { num1 = num_salt; }
-            int num2 = new Random(Guid.NewGuid().GetHashCode()).Next(0, 9);
+            if (num_salt >= 0 && num_salt <= 9) { salt_digit = num_salt; }
+            int random_digit = new Random(Guid.NewGuid().GetHashCode()).Next(0, 9);
 
 
             // 17 date digits plus 2 digits makes 19, which still fits in a long.
             string dataStr = DateTime.Now.ToString("yyyyMMddHHmmssfff");
-            dataStr = string.Format("{0}{1}{2}", dataStr, num1, num2);
+            dataStr = string.Format("{0}{1}{2}", dataStr, salt_digit, random_digit);
             return long.Parse(dataStr);
         }
 

@@ -76,7 +76,7 @@ namespace Toolkit.Web {
         }
       }
       catch(WebException we) {
-        var response2 = (HttpWebResponse) we.Response;
+        var response = (HttpWebResponse) we.Response;
         if(we.Status == WebExceptionStatus.ConnectionClosed) {
           // Only a closed connection replaces the result with the fixed notice; any other failure
           // without a readable error body leaves the result as an empty string.
@@ -85,16 +85,16 @@ namespace Toolkit.Web {
         // An error response is read as the result only when it declares a positive body length or
         // is a 400. Other status codes with an unknown length give the empty string or the notice
         // set above.
-        if(response2 != null && (response2.ContentLength > 0 || response2.StatusCode == HttpStatusCode.BadRequest)) {
-          using(var stream = response2.GetResponseStream()) {
+        if(response != null && (response.ContentLength > 0 || response.StatusCode == HttpStatusCode.BadRequest)) {
+          using(var stream = response.GetResponseStream()) {
             using(var sr = new StreamReader(stream)) {
               result = sr.ReadToEnd();
             }
           }
         }
         // An error response is closed whether or not it was read, so its connection is freed.
-        if(response2 != null) {
-          response2.Close();
+        if(response != null) {
+          response.Close();
         }
       }
 
@@ -142,19 +142,19 @@ namespace Toolkit.Web {
         }
       }
       catch(WebException we) {
-        var response2 = (HttpWebResponse) we.Response;
+        var response = (HttpWebResponse) we.Response;
         if(we.Status == WebExceptionStatus.ConnectionClosed) {
           result = "软件已被封，请尝试更换网络";
         }
-        if(response2 != null && (response2.ContentLength > 0 || response2.StatusCode == HttpStatusCode.BadRequest)) {
-          using(var stream = response2.GetResponseStream()) {
+        if(response != null && (response.ContentLength > 0 || response.StatusCode == HttpStatusCode.BadRequest)) {
+          using(var stream = response.GetResponseStream()) {
             using(var sr = new StreamReader(stream)) {
               result = sr.ReadToEnd();
             }
           }
         }
-        if(response2 != null) {
-          response2.Close();
+        if(response != null) {
+          response.Close();
         }
       }
 
@@ -201,19 +201,19 @@ namespace Toolkit.Web {
         }
       }
       catch(WebException we) {
-        var response2 = (HttpWebResponse)we.Response;
+        var response = (HttpWebResponse)we.Response;
         if(we.Status == WebExceptionStatus.ConnectionClosed) {
           result = "软件已被封，请尝试更换网络";
         }
-        if(response2 != null && (response2.ContentLength > 0 || response2.StatusCode == HttpStatusCode.BadRequest)) {
-          using(var stream = response2.GetResponseStream()) {
+        if(response != null && (response.ContentLength > 0 || response.StatusCode == HttpStatusCode.BadRequest)) {
+          using(var stream = response.GetResponseStream()) {
             using(var sr = new StreamReader(stream)) {
               result = sr.ReadToEnd();
             }
           }
         }
-        if(response2 != null) {
-          response2.Close();
+        if(response != null) {
+          response.Close();
         }
       }
       return result;
@@ -258,19 +258,19 @@ namespace Toolkit.Web {
         }
       }
       catch(WebException we) {
-        var response2 = (HttpWebResponse) we.Response;
+        var response = (HttpWebResponse) we.Response;
         if(we.Status == WebExceptionStatus.ConnectionClosed) {
           result = "软件已被封，请尝试更换网络";
         }
-        if(response2 != null && (response2.ContentLength > 0 || response2.StatusCode == HttpStatusCode.BadRequest)) {
-          using(var stream = response2.GetResponseStream()) {
+        if(response != null && (response.ContentLength > 0 || response.StatusCode == HttpStatusCode.BadRequest)) {
+          using(var stream = response.GetResponseStream()) {
             using(var sr = new StreamReader(stream)) {
               result = sr.ReadToEnd();
             }
           }
         }
-        if(response2 != null) {
-          response2.Close();
+        if(response != null) {
+          response.Close();
         }
       }
       return result;
@@ -317,19 +317,19 @@ namespace Toolkit.Web {
         }
       }
       catch(WebException we) {
-        var response2 = (HttpWebResponse) we.Response;
+        var response = (HttpWebResponse) we.Response;
         if(we.Status == WebExceptionStatus.ConnectionClosed) {
           result = "软件已被封，请尝试更换网络";
         }
-        if(response2 != null && (response2.ContentLength > 0 || response2.StatusCode == HttpStatusCode.BadRequest)) {
-          using(var stream = response2.GetResponseStream()) {
+        if(response != null && (response.ContentLength > 0 || response.StatusCode == HttpStatusCode.BadRequest)) {
+          using(var stream = response.GetResponseStream()) {
             using(var sr = new StreamReader(stream)) {
               result = sr.ReadToEnd();
             }
           }
         }
-        if(response2 != null) {
-          response2.Close();
+        if(response != null) {
+          response.Close();
         }
       }
       return result;
