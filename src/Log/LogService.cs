@@ -29,7 +29,7 @@ namespace Toolkit.Log
                 // hosting environment is tried next.
                 folder = HttpContext.Current.Server.MapPath("~/Logs/");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 try
                 {
@@ -72,7 +72,7 @@ namespace Toolkit.Log
                 // location lookup moves to the web path below.
                 folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Logs\\";
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 try
                 {
@@ -109,7 +109,7 @@ namespace Toolkit.Log
             {
                 folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Logs\\";
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 try
                 {
@@ -252,7 +252,7 @@ namespace Toolkit.Log
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -265,7 +265,7 @@ namespace Toolkit.Log
                     folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Logs\\";
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 try
                 {
@@ -296,7 +296,7 @@ namespace Toolkit.Log
                 // then an empty line.
                 File.AppendAllText(Path.Combine(folder, fileFullNameWithExtention), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + Environment.NewLine + logText + Environment.NewLine + Environment.NewLine);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -330,7 +330,7 @@ namespace Toolkit.Log
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -341,7 +341,7 @@ namespace Toolkit.Log
                     folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Logs\\";
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 try
                 {
@@ -408,7 +408,7 @@ namespace Toolkit.Log
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -419,7 +419,7 @@ namespace Toolkit.Log
                     folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Logs\\";
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 try
                 {
@@ -450,7 +450,7 @@ namespace Toolkit.Log
                 }
                 File.AppendAllText(Path.Combine(flag, txtFileName + ".txt"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + Environment.NewLine + logText + Environment.NewLine + Environment.NewLine);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // This retry sits outside any try, so a second failure reaches the caller.
                 File.AppendAllText(Path.Combine(folder, txtFileName + ".txt"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + Environment.NewLine + logText + Environment.NewLine + Environment.NewLine);
@@ -480,7 +480,7 @@ namespace Toolkit.Log
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -491,7 +491,7 @@ namespace Toolkit.Log
                     folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Logs\\";
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 try
                 {
@@ -519,7 +519,7 @@ namespace Toolkit.Log
                 // The entry is written without a timestamp and without the blank separator line.
                 File.AppendAllText(Path.Combine(flag, txtFileName + ".txt"), logText + Environment.NewLine);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // The retry path adds the timestamp and blank line, so a fallback entry is
                 // formatted differently from a normal one.
@@ -558,7 +558,7 @@ namespace Toolkit.Log
                     }
 
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
 
                 }
@@ -569,7 +569,7 @@ namespace Toolkit.Log
                         folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Logs\\";
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     try
                     {
@@ -606,7 +606,7 @@ namespace Toolkit.Log
                 // base folder instead, and always adds ".txt".
                 File.WriteAllText(d, logText);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 File.WriteAllText(Path.Combine(folder, txtFileName + ".txt"), logText);
             }
@@ -630,7 +630,7 @@ namespace Toolkit.Log
                 ss = sr.ReadToEnd();
                 sr.Close();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             return ss;
@@ -670,7 +670,7 @@ namespace Toolkit.Log
                     }
 
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
 
                 }
@@ -681,7 +681,7 @@ namespace Toolkit.Log
                         folderFlag = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Logs\\";
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     try
                     {
@@ -717,7 +717,7 @@ namespace Toolkit.Log
                 resultStr = sr.ReadToEnd();
                 sr.Close();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             return resultStr;
@@ -745,7 +745,7 @@ namespace Toolkit.Log
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -756,7 +756,7 @@ namespace Toolkit.Log
                     folderFlag = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Logs\\";
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 try
                 {
@@ -786,7 +786,7 @@ namespace Toolkit.Log
                 }
                 File.AppendAllText(Path.Combine(flag, txtFileName + ".txt"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + Environment.NewLine + logText + Environment.NewLine + Environment.NewLine);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // This retry is not guarded, so a second failure reaches the caller.
                 File.AppendAllText(Path.Combine(folderFlag, txtFileName + ".txt"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + Environment.NewLine + logText + Environment.NewLine + Environment.NewLine);
@@ -817,7 +817,7 @@ namespace Toolkit.Log
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -828,7 +828,7 @@ namespace Toolkit.Log
                     folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Logs\\";
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 try
                 {
@@ -857,7 +857,7 @@ namespace Toolkit.Log
                 // the retry path.
                 File.AppendAllText(Path.Combine(flag, txtFileName + ".txt"), logText + Environment.NewLine);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 File.AppendAllText(Path.Combine(folder, txtFileName + ".txt"), logText + Environment.NewLine);
             }
@@ -891,7 +891,7 @@ namespace Toolkit.Log
                     }
 
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
 
                 }
@@ -902,7 +902,7 @@ namespace Toolkit.Log
                         folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Logs\\";
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     try
                     {

@@ -503,7 +503,7 @@ namespace Toolkit.Web {
         requestWriter = new StreamWriter(httpWebRequest.GetRequestStream());
         requestWriter.Write(post_data);
       }
-      catch(Exception error) {
+      catch(Exception) {
         return result;
       }
       finally {

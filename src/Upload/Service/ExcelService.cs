@@ -155,7 +155,7 @@ namespace Toolkit.Upload.Service
 
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // Any exception from building, dialog or writing collapses into this one message.
                 // The caller only ever receives one of the three result strings.
